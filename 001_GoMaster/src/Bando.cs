@@ -12,6 +12,11 @@ namespace GoMaster
     public enum Estado { Error = -1, NoIniciado, Iniciado, Resuelto1, Resuelto2, Fallado, FalladoFin}
 
     /// <summary>
+    /// Temas del tablero, en el orden del selector de temas de Ajustes.
+    /// </summary>
+    public enum Tema { temaClasico = 0 }
+
+    /// <summary>
     /// Tipos de Nodos del arbol SGF. Root=Raiz, SetUp=Escenario inicial, Move=Jugada.
     /// </summary>
     public enum NodeType { rootNode = 1, setupNode, moveNode };

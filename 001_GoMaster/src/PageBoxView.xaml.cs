@@ -135,7 +135,7 @@ namespace GoMaster
             {
                 Resolucion = datosGlobales.ResolucionProblemaActual;
                 imgEstadoAnterior.Source = Resolucion.ImagenResolucion;
-                Resolucion.ResolucionEnum = Estado.Iniciado;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.noIntentado;
                 Resolucion.Fecha = DateTime.Now;
             }
             else
@@ -146,7 +146,7 @@ namespace GoMaster
                     IdColeccion = datosGlobales.IdColeccionActual,
                     Fecha = DateTime.Now,
                     Intentos = 0,
-                    ResolucionEnum = Estado.Iniciado,
+                    ResolucionEnum = (int)Constants.Resolucion.noIntentado,
                     TiempoResolucion = TimeSpan.Zero
                 };
                 imgEstadoAnterior.Source = Resolucion.ImagenResolucion;
@@ -400,7 +400,7 @@ namespace GoMaster
             Resolucion = resoluciones[numActual + avance];
             numProblema = Resolucion.IdProblema;
             imgEstadoAnterior.Source = Resolucion.ImagenResolucion;
-            Resolucion.ResolucionEnum = Estado.Iniciado;
+            Resolucion.ResolucionEnum = (int)Constants.Resolucion.noIntentado;
             Resolucion.Fecha = DateTime.Now;
             datosGlobales.ResolucionProblemaActual = Resolucion;
             imgBugOMarcado.Source = Resolucion.ImagenMarcado;
@@ -444,7 +444,7 @@ namespace GoMaster
             Utils.MostraTiempoProceso("RedibujarPiedrasTablero: ");
             Tablero.EstadoProblemaPrevio = estado;
 
-            this.Resolucion.ResolucionEnum = Estado.Iniciado;
+            this.Resolucion.ResolucionEnum = (int)Constants.Resolucion.noIntentado;
             MostrarNumeroProblema();
             BorrarPuntosAyuda();
             QuitarBotonSiguiente();
@@ -469,7 +469,7 @@ namespace GoMaster
                         IdColeccion = datosGlobales.IdColeccionActual,
                         Fecha = DateTime.Now,
                         Intentos = 0,
-                        ResolucionEnum = Estado.Iniciado,
+                        ResolucionEnum = (int)Constants.Resolucion.noIntentado,
                         TiempoResolucion = TimeSpan.Zero,
                         Marcado = false,
                         ConError = false
@@ -479,7 +479,7 @@ namespace GoMaster
                 else
                 {
                     imgEstadoAnterior.Source = this.Resolucion.ImagenResolucion;
-                    this.Resolucion.ResolucionEnum = Estado.Iniciado;
+                    this.Resolucion.ResolucionEnum = (int)Constants.Resolucion.noIntentado;
                     this.Resolucion.Fecha = DateTime.Now;
                 }
 
@@ -915,21 +915,21 @@ namespace GoMaster
         {
             // A failure only replaces Iniciado, so a problem already solved or failed keeps its
             // first result.
-            if (estado == Estado.Fallado && Resolucion.ResolucionEnum == Estado.Iniciado)
+            if (estado == Estado.Fallado && Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
             {
-                Resolucion.ResolucionEnum = Estado.Fallado;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
             }
-            if (estado == Estado.FalladoFin && Resolucion.ResolucionEnum == Estado.Iniciado)
+            if (estado == Estado.FalladoFin && Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
             {
-                Resolucion.ResolucionEnum = Estado.Fallado;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
             }
             if (estado == Estado.Resuelto1)
             {
-                Resolucion.ResolucionEnum = Estado.Resuelto1;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto1a;
             }
             if (estado == Estado.Resuelto2)
             {
-                Resolucion.ResolucionEnum = Estado.Resuelto2;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
             }
         }
 
@@ -991,13 +991,13 @@ namespace GoMaster
                     imgEstado.Source = "lightbulb.png";
                 // Counting happens before the state moves on from Iniciado, so only the first
                 // failure of this try counts.
-                if (Resolucion.ResolucionEnum == Estado.Iniciado)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
                     ContabilizarSesionInterstitial(estado);
                 }
-                if (Resolucion.ResolucionEnum == Estado.Iniciado)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
-                    Resolucion.ResolucionEnum = Estado.Fallado;
+                    Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
                 }
             }
             if (estado == Estado.FalladoFin)
@@ -1007,13 +1007,13 @@ namespace GoMaster
                 SonidoFallo();
                 MeterBotonReiniciar();
 
-                if (Resolucion.ResolucionEnum == Estado.Iniciado)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
                     ContabilizarSesionInterstitial(estado);
                 }
-                if (Resolucion.ResolucionEnum == Estado.Iniciado)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
-                    Resolucion.ResolucionEnum = Estado.Fallado;
+                    Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
                 }
             }
             if (estado == Estado.Iniciado)
@@ -1035,11 +1035,11 @@ namespace GoMaster
                     // When the review popup opens, the interstitial for this solve is not counted,
                     // so the two are not shown at once.
                     bool yaAbiertaPantalla = PedirValoracion();
-                    if (Resolucion.ResolucionEnum == Estado.Iniciado && !yaAbiertaPantalla)
+                    if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado && !yaAbiertaPantalla)
                     {
                         ContabilizarSesionInterstitial(estado);
                     }
-                    Resolucion.ResolucionEnum = Estado.Resuelto1;
+                    Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto1a;
                     // The time is set only while it is still zero, so solving again keeps the
                     // first time and does not play the sound again.
                     if (Resolucion.TiempoResolucion == TimeSpan.Zero)
@@ -1056,11 +1056,11 @@ namespace GoMaster
                     imgEstadoAnterior.Source = "check.png";
                     EfectoImagen(imgEstado);
                     MeterBotonSiguiente();
-                    if (Resolucion.ResolucionEnum == Estado.Iniciado)
+                    if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                     {
                         ContabilizarSesionInterstitial(estado);
                     }
-                    Resolucion.ResolucionEnum = Estado.Resuelto2;
+                    Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
                     if (Resolucion.TiempoResolucion == TimeSpan.Zero)
                     {
                         if (datosGlobales.settings.EfectosDeSonido)
@@ -1076,11 +1076,11 @@ namespace GoMaster
                 imgEstadoAnterior.Source = "check.png";
                 EfectoImagen(imgEstado);
                 MeterBotonSiguiente();
-                if (Resolucion.ResolucionEnum == Estado.Iniciado)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
                     ContabilizarSesionInterstitial(estado);
                 }
-                Resolucion.ResolucionEnum = Estado.Resuelto2;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
                 if (Resolucion.TiempoResolucion == TimeSpan.Zero)
                 {
                     if (datosGlobales.settings.EfectosDeSonido)
@@ -1294,12 +1294,4 @@ namespace GoMaster
             return false;
         }
     }
-
-
-
-    public interface IAdInterstitial
-    {
-        void ShowAd();
-    }
-
 }

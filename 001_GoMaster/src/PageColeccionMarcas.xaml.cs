@@ -84,7 +84,7 @@ namespace GoMaster
 							Resolucion = new Resolucion()
 							{
 								Intentos = 0, IdColeccion = datosGlobales.IdColeccionActual, IdProblema = i,
-								ResolucionEnum = EnumNivelResolucion.NoResuelto
+								ResolucionEnum = (int)Constants.Resolucion.noIntentado
 							}
 		        };
 	        }
@@ -100,7 +100,7 @@ namespace GoMaster
 			}
 			// Only resolutions stored under this collection's id are counted, and both Resuelto
 			// and ResueltoConError count as solved.
-			numProblemasBien = listaResols.Where(x => x.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals(EnumNivelResolucion.Resuelto) || x.ResolucionEnum.Equals(EnumNivelResolucion.ResueltoConError)).Count();
+			numProblemasBien = listaResols.Where(x => x.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a) || x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
 			int porcenResueltos;
 			if (coleccion.NumProblemas > 0)
 			{
@@ -157,7 +157,7 @@ namespace GoMaster
 				}
 				// For special collections the percentage is taken over the filtered resolution
 				// list, not over NumProblemas.
-				numProblemasBien = listaResols.Where(x => x.ResolucionEnum.Equals(EnumNivelResolucion.Resuelto) || x.ResolucionEnum.Equals(EnumNivelResolucion.ResueltoConError)).Count();
+				numProblemasBien = listaResols.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a) || x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
 				if (listaResols.Count() > 0)
 				{
 					// With an empty list the zero branch below avoids a division by zero.
@@ -193,7 +193,7 @@ namespace GoMaster
 					}
 				}
 
-				numProblemasBien = listaResols.Where(x => x.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals(EnumNivelResolucion.Resuelto) || x.ResolucionEnum.Equals(EnumNivelResolucion.ResueltoConError)).Count();
+				numProblemasBien = listaResols.Where(x => x.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a) || x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
 				if (coleccion.NumProblemas > 0)
 				{
 					porcenResueltos = 100 * numProblemasBien / coleccion.NumProblemas;
@@ -232,7 +232,7 @@ namespace GoMaster
 			}
 			// A stored NoResuelto row is passed on as null, the same as a problem with no stored
 			// resolution.
-			if (res != null && res.ResolucionEnum == EnumNivelResolucion.NoResuelto)
+			if (res != null && res.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
 			{
 				res = null;
 			}
@@ -284,7 +284,7 @@ namespace GoMaster
 								IdProblema = (int)x,
 								Intentos = 0,
 								Marcado = false,
-								ResolucionEnum = EnumNivelResolucion.Resuelto,
+								ResolucionEnum = (int)Constants.Resolucion.resuelto1a,
 								TiempoResolucion = new TimeSpan(0, 1, 3)
 							};
 							//siempre resuelto
@@ -292,7 +292,7 @@ namespace GoMaster
 							if (r.Next(101) > 75)
 							{
 								//ahora sólo un 25% tiene algún intento 
-								resol.ResolucionEnum = EnumNivelResolucion.ResueltoConError;
+								resol.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
 								// Next(10) returns 0 to 9 attempts, so an errored problem may
 								// still show 0 attempts.
 								resol.Intentos = r.Next(10);

@@ -10,12 +10,10 @@ using Xamarin.Forms.Internals;
 
 
 
-using Rg.Plugins.Popup.Extensions;
 
 namespace GoMaster
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("PageJuego.xaml")]
     public partial class PageJuego : ContentPage
     {
         private Tablero Tablero;
@@ -98,7 +96,7 @@ namespace GoMaster
 
 
             // A stored resolution for this problem is reused, so its attempts and state carry on.
-            // Otherwise a new one starts with Sin_Resolver and zero time.
+            // Otherwise a new one starts with noIntentado and zero time.
             if (datosGlobales.ResolucionProblemaActual != null)
             {
                 Resolucion = datosGlobales.ResolucionProblemaActual;
@@ -111,7 +109,7 @@ namespace GoMaster
                     IdColeccion = datosGlobales.IdColeccionActual,
                     Fecha = DateTime.Now,
                     Intentos = 0,
-                    ResolucionEnum = (int)Estado.Sin_Resolver,
+                    ResolucionEnum = (int)Constants.Resolucion.noIntentado,
                     TiempoResolucion = TimeSpan.Zero
                 };
             }
@@ -311,7 +309,7 @@ namespace GoMaster
                     IdColeccion = datosGlobales.IdColeccionActual,
                     Fecha = DateTime.Now,
                     Intentos = 0,
-                    ResolucionEnum = (int)Estado.Sin_Resolver,
+                    ResolucionEnum = (int)Constants.Resolucion.noIntentado,
                     TiempoResolucion = TimeSpan.Zero
                 };
             }
@@ -533,25 +531,25 @@ namespace GoMaster
         {
             // Failing only downgrades an unsolved problem. A problem already solved keeps
             // Resuelto1 or Resuelto2, and FalladoFin is stored as Fallado.
-            if (estado == Estado.Fallado && Resolucion.ResolucionEnum == (int)Estado.Sin_Resolver)
+            if (estado == Estado.Fallado && Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
             {
-                Resolucion.ResolucionEnum = (int)Estado.Fallado;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
             }
 
-            if (estado == Estado.FalladoFin && Resolucion.ResolucionEnum == (int)Estado.Sin_Resolver)
+            if (estado == Estado.FalladoFin && Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
             {
-                Resolucion.ResolucionEnum = (int)Estado.Fallado;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
             }
 
 
             if (estado == Estado.Resuelto1)
             {
-                Resolucion.ResolucionEnum = (int)Estado.Resuelto1;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto1a;
             }
 
             if (estado == Estado.Resuelto2)
             {
-                Resolucion.ResolucionEnum = (int)Estado.Resuelto2;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
             }
         }
 
@@ -591,9 +589,9 @@ namespace GoMaster
 
 
                 // Same rule as ActualizarResolucion: a failure never overwrites a solved state.
-                if (Resolucion.ResolucionEnum == (int)Estado.Sin_Resolver)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
-                    Resolucion.ResolucionEnum = (int)Estado.Fallado;
+                    Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
                 }
             }
 
@@ -601,13 +599,13 @@ namespace GoMaster
             {
                 imgEstado.Source = "close.png";
 
-                if (Resolucion.ResolucionEnum == (int)Estado.Sin_Resolver)
+                if (Resolucion.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 {
-                    Resolucion.ResolucionEnum = (int)Estado.Fallado;
+                    Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
                 }
             }
 
-            if (estado == Estado.Sin_Resolver)
+            if (estado == Estado.NoIniciado)
             {
                 imgEstado.Source = "question.png";
             }
@@ -616,7 +614,7 @@ namespace GoMaster
             {
                 datosGlobales.RegistrarProblemaResuelto1a(numProblema);
                 imgEstado.Source = "whatsapp.png";
-                Resolucion.ResolucionEnum = (int)Estado.Resuelto1;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto1a;
 
                 // The time is only set the first time the problem is solved. It is measured from
                 // Fecha, so for a resumed resolution it includes earlier sessions.
@@ -630,7 +628,7 @@ namespace GoMaster
             {
                 datosGlobales.RegistrarProblemaResuelto2a(numProblema);
                 imgEstado.Source = "check.png";
-                Resolucion.ResolucionEnum = (int)Estado.Resuelto2;
+                Resolucion.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
 
                 if (Resolucion.TiempoResolucion == TimeSpan.Zero)
                 {

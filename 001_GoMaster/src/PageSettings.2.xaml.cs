@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GoMaster
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageSettings : ContentPage
     {
         #region Variables
@@ -308,7 +307,7 @@ namespace GoMaster
         /// Application, the key is absent, or the value is neither a string nor
         /// OnPlatform&lt;string&gt;.
         /// </summary>
-        private static string Fuente(string clave)
+        internal static string Fuente(string clave)
         {
             object valor = null;
             if (Application.Current != null)

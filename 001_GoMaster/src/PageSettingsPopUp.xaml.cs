@@ -3,8 +3,6 @@ using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Xaml;
-using System.Diagnostics;
-using Rg.Plugins.Popup.Extensions;
 
 namespace GoMaster
 {
@@ -33,10 +31,18 @@ namespace GoMaster
         private Label lblPiedraBlanca;
         private Label lblPiedraNegra;
         private Label lblNada;
+        private DatosGlobales datosGlobales;
 
-	    public PageSettingsPopUp ()	{
+	    public PageSettingsPopUp (DatosGlobales datosGlobales)	{
+            this.datosGlobales = datosGlobales;
             InitializeComponent ();
 		}
+
+        void OnEfectosDeSonidoToggled (object sender, ToggledEventArgs e)
+        {
+            sldVolumenEfectosSonido.IsEnabled = swtEfectosDeSonido.IsToggled;
+            datosGlobales.settings.EfectosDeSonido = swtEfectosDeSonido.IsToggled;
+        }
 
         private void InitializeComponent ()
         {
@@ -227,7 +233,7 @@ namespace GoMaster
         /// </summary>
         private static string FontResource (string key)
         {
-            return (string)Application.Current.Resources[key];
+            return PageSettings.Fuente (key);
         }
 
         /// <summary>

@@ -4,12 +4,11 @@ using Xamarin.Forms.Xaml;
 
 namespace GoMaster
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageStats : ContentPage
     {
         public PageStats()
         {
-            // Builds the XAML tree; listaPersonas stays null until this runs.
+            // Builds the XAML tree; ListaColecciones stays null until this runs.
             InitializeComponent();
         }
     }

@@ -47,9 +47,9 @@ namespace GoMaster
                 // collections.
                 List<Resolucion> _resoluciones = App.DAUtil_Resolucion.GetAllResolucions().Where(x => _ids.Contains(x.IdColeccion)).ToList();
 
-                int _numProblemasResueltos_2aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Sol_2aVista)).Count();
-                int _numProblemasResueltos_1aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Sol_1aVista)).Count();
-                int _numProblemasFallado = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Fallado)).Count();
+                int _numProblemasResueltos_2aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
+                int _numProblemasResueltos_1aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a)).Count();
+                int _numProblemasFallado = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.Fallado)).Count();
 
                 int _numFallos_ALL = 0;
                 // The total error count sums Intentos over all resolutions, not just the failed
@@ -93,9 +93,9 @@ namespace GoMaster
                     // for this row.
                     List<Resolucion> _resoluciones2 = App.DAUtil_Resolucion.GetResolucionesFromColeccionOrMarkeds(coleccion.Id).Where(x => _listaIdsColecciones.Contains(x.IdColeccion)).ToList();
 
-                    int _numProblemasResueltos_2aVISTA2 = _resoluciones2.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Sol_2aVista)).Count();
-                    int _numProblemasResueltos_1aVISTA2 = _resoluciones2.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Sol_1aVista)).Count();
-                    int _numProblemasFallado2 = _resoluciones2.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Fallado)).Count();
+                    int _numProblemasResueltos_2aVISTA2 = _resoluciones2.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
+                    int _numProblemasResueltos_1aVISTA2 = _resoluciones2.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a)).Count();
+                    int _numProblemasFallado2 = _resoluciones2.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.Fallado)).Count();
 
                     int _numFallos = 0;
                     _resoluciones2.ForEach(x => _numFallos += x.Intentos);
@@ -143,9 +143,9 @@ namespace GoMaster
                     {
                         List<Resolucion> _resoluciones = App.DAUtil_Resolucion.GetResolucionesFromColeccionOrMarkeds(_cvm.Id).Where(x => _listaIdsColecciones.Contains(x.IdColeccion)).ToList();
 
-                        int _numProblemasResueltos_2aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Sol_2aVista)).Count();
-                        int _numProblemasResueltos_1aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Sol_1aVista)).Count();
-                        int _numProblemasFallado = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)ResolucionesEnum.Fallado)).Count();
+                        int _numProblemasResueltos_2aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
+                        int _numProblemasResueltos_1aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a)).Count();
+                        int _numProblemasFallado = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.Fallado)).Count();
 
                         int _numFallos = 0;
                         _resoluciones.ForEach(x => _numFallos += x.Intentos);

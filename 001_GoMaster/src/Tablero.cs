@@ -450,14 +450,14 @@ namespace GoMaster
 		/// </summary>
 		public int ColorMueve()
 		{
-			return (MueveBlanca) ? (int)Color.BLANCO : (int)Color.NEGRO;
+			return (MueveBlanca) ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA;
 		}
 		/// <summary>
 		/// El color del jugador que no mueve (cuando es un tablero libre)
 		/// </summary>
 		public int ColorNoMueve()
 		{
-			return (MueveBlanca) ? (int)Color.NEGRO : (int)Color.BLANCO;
+			return (MueveBlanca) ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
 		}
 		public int PiedraEn(Point p)
 		{
@@ -510,11 +510,11 @@ namespace GoMaster
 			//Si la posición está libre -> puedo poner
 			int piedra = PiedraEn(pos);
 
-			if (piedra == (int)Color.LIBRE) { return true; }
+			if (piedra == Constants.Piedra.LIBRE) { return true; }
 			if (piedra == 3) { return false; }
 
 			//Si la piedra es de mi color y tiene más de una libertad -> Puedo poner
-			if (piedra == ((MueveBlanca) ? (int)Color.BLANCO : (int)Color.NEGRO))
+			if (piedra == ((MueveBlanca) ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA))
 			{
 				// The own group currently counts the target point as one of its liberties, so it
 				// needs more than one to still breathe after the point is filled.
@@ -547,7 +547,7 @@ namespace GoMaster
 		{
 			// PonerPiedra sets MueveBlanca to the mover before calling this, so the inverted
 			// ternary selects the opponent's colour, meaning the groups that can be captured.
-			int miColor = (MueveBlanca) ? (int)Color.NEGRO : (int)Color.BLANCO;
+			int miColor = (MueveBlanca) ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
 			Point df;
 			df = Abajo(pos);
 			// Liberties are read before any stone is placed, so a group that counts exactly 1 has
@@ -607,7 +607,7 @@ namespace GoMaster
 			}
 			// An empty starting point gives an empty group, even though the point was already
 			// added to the list.
-			if (PiedraEn(pos) == (int)Color.LIBRE)
+			if (PiedraEn(pos) == Constants.Piedra.LIBRE)
 			{
 				return new List<Point>(); // Vacia
 			}
@@ -681,7 +681,7 @@ namespace GoMaster
 			int color = PiedraEn(pos);
 			List<Point> lpMuertas = new List<Point>();
 
-			if (color == (int)Color.LIBRE)
+			if (color == Constants.Piedra.LIBRE)
 			{
 				Console.WriteLine(pos.ToString());
 				// MueveBlanca is set to the colour being placed so that the capture step targets
@@ -689,7 +689,7 @@ namespace GoMaster
 				this.MueveBlanca = blanca;
 
 				MatarGruposAdyacentesA(pos, lpMuertas);
-				this.Board[pos.X, pos.Y] = (blanca) ? (int)Color.BLANCO : (int)Color.NEGRO;
+				this.Board[pos.X, pos.Y] = (blanca) ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA;
 				this.MueveBlanca = !this.MueveBlanca;
 			}
 
@@ -705,13 +705,13 @@ namespace GoMaster
 			int color = PiedraEn(pos);
 			List<Point> lpMuertas = new List<Point>();
 
-			if (color == (int)Color.LIBRE)
+			if (color == Constants.Piedra.LIBRE)
 			{
 				Console.WriteLine(pos.ToString());
 				this.MueveBlanca = blanca;
 
 				MatarGruposAdyacentesA(pos, lpMuertas);
-				this.Board[pos.X, pos.Y] = (blanca) ? (int)Color.BLANCO : (int)Color.NEGRO;
+				this.Board[pos.X, pos.Y] = (blanca) ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA;
 				// The capture list and Lugar have to be set before RegistrarMovimiento, because
 				// the undo record copies them from these fields.
 				this.Comidas = lpMuertas;
@@ -720,7 +720,7 @@ namespace GoMaster
 				RegistrarMovimiento();
 				this.MueveBlanca = !this.MueveBlanca;
 
-				if (PaginaJuego != null) { PaginaJuego.DIBUJARPiedra(pos, Size, (Bando)((PiedraEn(pos) == (int)Color.BLANCO) ? (int)Color.BLANCO : (int)Color.NEGRO)); }
+				if (PaginaJuego != null) { PaginaJuego.DIBUJARPiedra(pos, Size, (Bando)((PiedraEn(pos) == Constants.Piedra.BLANCA) ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA)); }
 			}
 
 			Console.WriteLine("libertades: " + Libertades(pos).ToString());
@@ -922,11 +922,11 @@ namespace GoMaster
 				{
 					if (Board[x + 1, y + 1] != 0)
 					{
-						if (Board[x + 1, y + 1] == (int)PiedraInterior.Blanca)
+						if (Board[x + 1, y + 1] == Constants.Piedra.BLANCA)
 						{// Piedra blanca
 							PaginaJuego.DIBUJARPiedra(new Point(x +1,y +1), Size, Bando.BLANCO);
 						}
-						if (Board[x + 1, y + 1] == (int)PiedraInterior.Negra)
+						if (Board[x + 1, y + 1] == Constants.Piedra.NEGRA)
 						{
 							PaginaJuego.DIBUJARPiedra(new Point(x + 1, y + 1), Size, Bando.NEGRO);
 						}
@@ -1319,9 +1319,9 @@ namespace GoMaster
 			{
 				// Captured stones get back the colour opposite to whoever made the move being
 				// undone.
-				Board[pun.X, pun.Y] = mov.EsBlanca ? (int)PiedraInterior.Negra : (int)PiedraInterior.Blanca;
+				Board[pun.X, pun.Y] = mov.EsBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
 
-				if (PaginaJuego != null) { PaginaJuego.DIBUJARPiedra(pun, Size, (Bando)(mov.EsBlanca ? (int)PiedraInterior.Negra : (int)PiedraInterior.Blanca)); }
+				if (PaginaJuego != null) { PaginaJuego.DIBUJARPiedra(pun, Size, (Bando)(mov.EsBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA)); }
 			}
 
 			Point t = mov.Lugar;
@@ -1384,9 +1384,9 @@ namespace GoMaster
 				{
 					foreach (Point pun in mov.ListComidas)
 					{
-						Board[pun.X, pun.Y] = mov.EsBlanca ? (int)PiedraInterior.Negra : (int)PiedraInterior.Blanca;
+						Board[pun.X, pun.Y] = mov.EsBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
 
-						if (PaginaJuego != null) { PaginaJuego.DIBUJARPiedra(pun, Size, (Bando)(mov.EsBlanca ? (int)PiedraInterior.Negra : (int)PiedraInterior.Blanca)); }
+						if (PaginaJuego != null) { PaginaJuego.DIBUJARPiedra(pun, Size, (Bando)(mov.EsBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA)); }
 					}
 
 					t = mov.Lugar;

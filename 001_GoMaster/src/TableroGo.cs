@@ -6,7 +6,6 @@ using GoMaster.Idiomas;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Internals;
 using Plugin.SimpleAudioPlayer;
-using GoMaster.Clases;
 
 namespace GoMaster
 {
