@@ -807,7 +807,7 @@ namespace GoMaster
                     new Rectangle((supIzq.X == 1 ? dosTC : 0) + margenIzq + (infDer.X == size ? -margenIzq : 0), margenSup + dosTC + i * tamCelda,
                         ancho - margenDer - margenIzq - (infDer.X == size ? -margenIzq : 0) - (supIzq.X == 1 ? dosTC : 0), 1));
             }
-            int margenFinBot = infDer.X == size && margenDer > dosTC ? -1 : 0;
+            int margenFinBot = infDer.X == size && margenIzq > dosTC ? -1 : 0;
             for (int i = margenFinBot; margenIzq + dosTC + i * tamCelda < ancho; i++)
             {
                 BoxView linea = new BoxView { Color = datosGlobales.settings.ColorLineasTablero() };
@@ -1279,7 +1279,7 @@ namespace GoMaster
         private bool PedirValoracion()
         {
             if (!datosGlobales.settings.PulsadoValorar && datosGlobales.settings.DiasIniciadaApp > 4
-                && datosGlobales.settings.Resueltos1a + datosGlobales.settings.Resueltos1a > 111)
+                && datosGlobales.settings.Resueltos1a + datosGlobales.settings.Resueltos2a > 111)
             {
                 // Each request doubles as a wait: the gap in days must exceed 30 times the number
                 // of requests made so far, e.g. more than 60 days after the second one.

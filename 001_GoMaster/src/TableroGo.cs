@@ -1231,8 +1231,8 @@ namespace GoMaster
         /// </summary>
         public Ko PosicionKo(Point pos)
         {
-            // Reuses the instance field, so the returned object is this.Ko itself.
-            this.Ko.Activo = false;
+            // Starts from a new inactive Ko, so the ko before the move stays intact for the caller.
+            this.Ko = new Ko();
             if (this.EsPasar(pos))
             {
                 return this.Ko;
@@ -1523,9 +1523,13 @@ namespace GoMaster
 
             Point p2 = this.sgfPunto2Point(this.PosicionActual.CoordenadasString);
             this.Ultima = p2;
-            // Ko is computed before PonerPiedra, while the stone to take is still on the board.
-            this.Ko = this.PosicionKo(p2);
+            // Ko is computed before PonerPiedra, while the stone to take is still on the board, and
+            // set after it, so the move is recorded with the ko that stood before it.
+            Ko koAntes = this.Ko;
+            Ko koNuevo = this.PosicionKo(p2);
+            this.Ko = koAntes;
             this.PonerPiedra(p2, this.MueveBlanca, true);
+            this.Ko = koNuevo;
             if (this.NumPiedrasGrupo(p2) > 1)
             {
                 this.Ko.Activo = false;
@@ -1564,9 +1568,12 @@ namespace GoMaster
 
             this.Ultima = pos;
             // Ko must be computed before the stone is placed, because placing it removes the stone
-            // PosicionKo looks for.
-            this.Ko = this.PosicionKo(pos);
+            // PosicionKo looks for; it is set after, so the move is recorded with the ko before it.
+            Ko koAntes = this.Ko;
+            Ko koNuevo = this.PosicionKo(pos);
+            this.Ko = koAntes;
             this.PonerPiedra(pos, blanca);
+            this.Ko = koNuevo;
             // A capture that leaves the new stone joined to others is not a ko.
             if (this.NumPiedrasGrupo(pos) > 1)
             {
@@ -2337,6 +2344,7 @@ namespace GoMaster
                 else
                 {
                     // Back at the start, so the candidates come from the root of the tree again.
+                    this.PosicionActual = null;
                     this.SiguientesMovimientos = this.GetSiguientesMovimientos(
                     this.CollectionSGF);
                 }
