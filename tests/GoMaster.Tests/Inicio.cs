@@ -1,0 +1,41 @@
+using System.IO;
+using System.Linq;
+using SQLite;
+using Xamarin.Forms;
+using Xunit;
+
+namespace GoMaster.Tests
+{
+    public class Inicio
+    {
+        [Fact]
+        public void ElPrimerInicioGuardaLosAjustesYMuestraElProblema1YElSiguienteCuentaUnInicioMas()
+        {
+            var app = Aplicacion.ArrancarInstalacionNueva();
+
+            var principal = Aplicacion.Principal;
+            Assert.Same(principal, Aplicacion.Arriba);
+            Assert.Equal(new[] { "Actual", "Colección", "Ajustes" }, principal.Children.Select(p => p.Title));
+            var actual = Assert.IsType<PageActual>(principal.CurrentPage);
+            Assert.Equal("#001", actual.FindByName<Label>("lblNumProblema").Text);
+            Assert.Equal("Life and Death Easy I", actual.FindByName<Label>("lblNombreColeccion").Text);
+            var primero = Assert.Single(LeerAjustes());
+            Assert.Equal((1, 21, 1), (primero.VecesIniciadaApp, primero.IdColeccionActual, primero.IdProblemaActual));
+
+            Aplicacion.Arrancar();
+
+            Assert.NotSame(app, Application.Current);
+            var segundo = Assert.Single(LeerAjustes());
+            Assert.Equal(primero.Id, segundo.Id);
+            Assert.Equal(2, segundo.VecesIniciadaApp);
+        }
+
+        /// <summary>The Settings rows as the file on disk holds them.</summary>
+        static Settings[] LeerAjustes()
+        {
+            Assert.True(File.Exists(Aplicacion.RutaBaseDeDatos));
+            using (var conexion = new SQLiteConnection(Aplicacion.RutaBaseDeDatos))
+                return conexion.Table<Settings>().ToArray();
+        }
+    }
+}
