@@ -30,7 +30,7 @@ namespace GoMaster
         /// </summary>
         public int Porcentaje { get { return _Porcentaje; } set { if (_Porcentaje != value) { _Porcentaje = value; OnPropertyChanged("Porcentaje"); OnPropertyChanged("Estralla1visible"); OnPropertyChanged("Estralla2visible"); OnPropertyChanged("Estralla3visible"); } } }
         int _Porcentaje1a ;
-        public int Porcentaje1a { get { return _Porcentaje1a; } set { if (_Porcentaje1a != value) { _Porcentaje1a = value; OnPropertyChanged("Porcentaje1a"); } } }
+        public int Porcentaje1a { get { return _Porcentaje1a; } set { if (_Porcentaje1a != value) { _Porcentaje1a = value; OnPropertyChanged("Porcentaje1a"); OnPropertyChanged("Estralla1visible"); OnPropertyChanged("Estralla2visible"); OnPropertyChanged("Estralla3visible"); } } }
         string _FallosPorAciertoTexto;
         public string FallosPorAciertoTexto { get { return _FallosPorAciertoTexto; } set { if (_FallosPorAciertoTexto != value) { _FallosPorAciertoTexto = value; OnPropertyChanged("FallosPorAciertoTexto"); } } }
        
@@ -135,6 +135,7 @@ namespace GoMaster
             Resueltos2a = col.Resueltos2a;
 
             NumFallosTotales = col.NumFallosTotales;
+            NumFallados = col.NumFallados;
             // Average failures per problem solved after the first try; 5 failures over 2 gives
             // "2.50". It is 0 when none were solved later, avoiding a zero divisor. The decimal
             // separator follows the current culture.

@@ -92,6 +92,7 @@ namespace GoMaster
                             // NumProblemas is updated here so the percentage below divides by that
                             // size.
                             x.NumProblemaIni = 1; x.NumProblemaFin = _listaResoluciones.Count; x.NumProblemas = _listaResoluciones.Count;
+                            datosGlobales.Colecciones.First(c => c.Id == x.Id).NumProblemaFin = _listaResoluciones.Count;
                         }
                         int _resueltos1a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals(2)).Count();
                         int _resueltos2a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals(3)).Count();

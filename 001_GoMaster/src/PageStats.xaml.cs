@@ -100,8 +100,6 @@ namespace GoMaster
                     int _numFallos = 0;
                     _resoluciones2.ForEach(x => _numFallos += x.Intentos);
 
-                    _totalEstrellas += coleccion.NumEstrellas;
-
                     int _porcentaje2 = 100 * (_numProblemasResueltos_1aVISTA2 + _numProblemasResueltos_2aVISTA2);
                     if (_porcentaje2 > 0)
                     {
@@ -112,6 +110,7 @@ namespace GoMaster
                     coleccion.Resueltos2a = _numProblemasResueltos_2aVISTA2;
                     coleccion.NumFallosTotales = _numFallos;
                     coleccion.NumFallados = _numProblemasFallado2;
+                    _totalEstrellas += coleccion.NumEstrellas;
 
                     ColeccionViewModel _cvm2 = new ColeccionViewModel(coleccion);
                     // Star and completion totals only make sense for the summary, so each
