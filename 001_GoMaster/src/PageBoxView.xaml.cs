@@ -386,8 +386,6 @@ namespace GoMaster
             if (numActual + avance >= resoluciones.Count) return;
             if (numActual + avance < 0) return;
             numProblema = resoluciones[numActual + avance].IdProblema;
-            string rutaSgf = datosGlobales.GetRutaCompletaFichero(numProblema);
-            string sgf = GetSgfFromFile(rutaSgf);
 
             // A previous entry exists only when the new index is above 0, and a next one only when
             // index + 1 is below Count.
@@ -403,6 +401,8 @@ namespace GoMaster
             Resolucion.ResolucionEnum = (int)Constants.Resolucion.noIntentado;
             Resolucion.Fecha = DateTime.Now;
             datosGlobales.ResolucionProblemaActual = Resolucion;
+            string rutaSgf = datosGlobales.GetRutaCompletaFichero(numProblema);
+            string sgf = GetSgfFromFile(rutaSgf);
             imgBugOMarcado.Source = Resolucion.ImagenMarcado;
             Tablero = new TableroGo(this, sgf);
             Tablero.DibujarTableroCompleto();
@@ -951,7 +951,7 @@ namespace GoMaster
         {
             // Interstitials are counted only after the app has been in use for seven days.
             if (datosGlobales.settings.DiasIniciadaApp < 7) return;
-            if (estado == Estado.FalladoFin)
+            if (estado == Estado.Fallado || estado == Estado.FalladoFin)
             {
                 // Each problem is counted at most once in a row, so repeated failed or solved
                 // states do not add up.
@@ -1016,7 +1016,7 @@ namespace GoMaster
                     Resolucion.ResolucionEnum = (int)Constants.Resolucion.Fallado;
                 }
             }
-            if (estado == Estado.Iniciado)
+            if (estado == Estado.NoIniciado)
             {
                 imgEstado.Source = datosGlobales.settings.ImagenPiegraNegra();
             }

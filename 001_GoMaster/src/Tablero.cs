@@ -636,7 +636,8 @@ namespace GoMaster
 		public Ko PosicionKo(Point pos)
 		{
 			Point df;
-			this.Ko.Activo = false;
+			// Starts from a new inactive Ko, so the ko before the move stays intact for the caller.
+			this.Ko = new Ko();
 
 			df = Abajo(pos);
 			if (PosibleKo(df))
@@ -819,9 +820,13 @@ namespace GoMaster
 			Point posicion = sgfPunto2Point(PosicionActual.CoordenadasString);
 			Ultima = posicion;
 			// The ko point is worked out before placing, because PosicionKo needs the capturable
-			// neighbour still on the board.
-			Ko = PosicionKo(posicion);
+			// neighbour still on the board, and set after it, so the move is recorded with the ko
+			// that stood before it.
+			Ko koAntes = Ko;
+			Ko koNuevo = PosicionKo(posicion);
+			Ko = koAntes;
 			PonerPiedra(posicion, MueveBlanca);
+			Ko = koNuevo;
 
 			// A stone that joins a group of two or more cannot be recaptured as a ko, so the
 			// candidate is cleared.
@@ -863,8 +868,11 @@ namespace GoMaster
 			}
 
 			Ultima = pos;
-			Ko = PosicionKo(pos);
+			Ko koAntes = Ko;
+			Ko koNuevo = PosicionKo(pos);
+			Ko = koAntes;
 			PonerPiedra(pos, blanca);
+			Ko = koNuevo;
 
 			if (NumPiedrasGrupo(pos) > 1)
 			{
@@ -881,9 +889,7 @@ namespace GoMaster
 
 		public void PonerSiguiente(int x, int y, bool blanca)
 		{
-			// The range checked is 0..Size-1, but board points run 1..Size, so column 0 falls on
-			// the frame and the last line is turned away.
-			if ((x >= 0) && (x < Size) && (y >= 0) && (y < Size))
+			if ((x >= 1) && (x <= Size) && (y >= 1) && (y <= Size))
 			{
 				//////////////////     MOVIMIENTO     //////////////////
 				Point p = new Point(x, y);

@@ -10,8 +10,8 @@ using Xunit;
 namespace GoMaster.Tests
 {
     /// <summary>
-    /// The board page (PageBoxView) as a person sees and taps it. Points are SGF coordinates ("cb":
-    /// column c, row b); the cell under a point is the button in AbsoluteLyoutTableroJuego whose
+    /// The board pages (PageBoxView, and PageJuego for tapping) as a person sees and taps them. Points
+    /// are SGF coordinates ("cb": column c, row b); the cell under a point is the board button whose
     /// ClassId is i * numColumnas + j of the board window.
     /// </summary>
     static class Goban
@@ -27,49 +27,44 @@ namespace GoMaster.Tests
         /// <summary>Taps the named button of a page (btn_Deshacer, btn_Salir, ...).</summary>
         public static void Boton(Page pagina, string nombre) => Aplicacion.Pulsar(pagina.FindByName<Button>(nombre));
 
-        /// <summary>Taps the board at each point in turn, as a person does.</summary>
-        public static void Tocar(PageBoxView pagina, params string[] puntos)
+        /// <summary>Taps the board at each point in turn, as a person does (PageBoxView or PageJuego).</summary>
+        public static void Tocar(Page pagina, params string[] puntos)
         {
             foreach (var p in puntos)
                 Aplicacion.Pulsar(Celda(pagina, p));
         }
 
-        public static Button Celda(PageBoxView pagina, string punto)
+        static Button Celda(Page pagina, string punto)
         {
             var (i, j) = (punto[0] - 'a' + 1 - Ventana(pagina).X, punto[1] - 'a' + 1 - Ventana(pagina).Y);
             string id = (i * (int)Campo(pagina, "numColumnas") + j).ToString();
-            return Capa(pagina).Children.OfType<Button>().Single(b => b.ClassId == id);
+            var capa = (Element)pagina.FindByName<AbsoluteLayout>("AbsoluteLyoutTableroJuego") ?? pagina.FindByName<Grid>("GridTableroJuego");
+            return Aplicacion.Buscar<Button>(capa).Single(b => b.ClassId == id);
         }
 
         /// <summary>The stones on the board: SGF point → image file, each found by the cell it covers.</summary>
         public static Dictionary<string, string> Piedras(PageBoxView pagina)
         {
-            var capa = Capa(pagina);
-            int columnas = (int)Campo(pagina, "numColumnas");
-            var celdas = capa.Children.OfType<Button>().Where(b => b.ClassId != null)
-                .ToDictionary(b => AbsoluteLayout.GetLayoutBounds(b).Location, b => int.Parse(b.ClassId));
-            return capa.Children.OfType<Image>().Where(im => Archivo(im).Contains("Trans48"))
-                .ToDictionary(im =>
-                {
-                    int n = celdas[AbsoluteLayout.GetLayoutBounds(im).Location];
-                    return $"{(char)('a' - 1 + n / columnas + Ventana(pagina).X)}{(char)('a' - 1 + n % columnas + Ventana(pagina).Y)}";
-                }, Archivo);
+            var celdas = Celdas(pagina).ToDictionary(b => AbsoluteLayout.GetLayoutBounds(b).Location);
+            return Capa(pagina).Children.OfType<Image>().Where(im => Archivo(im).Contains("Trans48"))
+                .ToDictionary(im => Punto(pagina, celdas[AbsoluteLayout.GetLayoutBounds(im).Location]), Archivo);
         }
 
-        /// <summary>Green (right) and red (wrong) help dots, as SGF points.</summary>
+        /// <summary>Green (right) and red (wrong) help dots, as SGF points of the cells they sit in.</summary>
         public static (string[] verdes, string[] rojos) Ayuda(PageBoxView pagina)
         {
-            var puntos = Capa(pagina).Children.OfType<BoxView>().Where(b => b.Color == Color.LimeGreen || b.Color == Color.OrangeRed).ToList();
-            var botones = Capa(pagina).Children.OfType<Button>().Where(b => b.ClassId != null).ToList();
-            string Punto(BoxView d)
-            {
-                var c = AbsoluteLayout.GetLayoutBounds(d).Center;
-                var b = botones.Single(x => AbsoluteLayout.GetLayoutBounds(x).Contains(c));
-                int n = int.Parse(b.ClassId), columnas = (int)Campo(pagina, "numColumnas");
-                return $"{(char)('a' - 1 + n / columnas + Ventana(pagina).X)}{(char)('a' - 1 + n % columnas + Ventana(pagina).Y)}";
-            }
-            return (puntos.Where(d => d.Color == Color.LimeGreen).Select(Punto).ToArray(),
-                    puntos.Where(d => d.Color == Color.OrangeRed).Select(Punto).ToArray());
+            string[] Puntos(Color color) => Capa(pagina).Children.OfType<BoxView>().Where(d => d.Color == color)
+                .Select(d => Punto(pagina, Celdas(pagina).Single(b => AbsoluteLayout.GetLayoutBounds(b).Contains(AbsoluteLayout.GetLayoutBounds(d).Center))))
+                .ToArray();
+            return (Puntos(Color.LimeGreen), Puntos(Color.OrangeRed));
+        }
+
+        static IEnumerable<Button> Celdas(PageBoxView pagina) => Capa(pagina).Children.OfType<Button>().Where(b => b.ClassId != null);
+
+        static string Punto(Page pagina, Button celda)
+        {
+            int n = int.Parse(celda.ClassId), columnas = (int)Campo(pagina, "numColumnas");
+            return $"{(char)('a' - 1 + n / columnas + Ventana(pagina).X)}{(char)('a' - 1 + n % columnas + Ventana(pagina).Y)}";
         }
 
         public static AbsoluteLayout Capa(PageBoxView pagina) => pagina.FindByName<AbsoluteLayout>("AbsoluteLyoutTableroJuego");
@@ -99,14 +94,12 @@ namespace GoMaster.Tests
             return escrito.ToString();
         }
 
-        /// <summary>The text of an embedded problem file, e.g. "ProblemasCC01.prob0001.sgf".</summary>
-        public static string Sgf(string ruta)
+        /// <summary>The board point of the window's first cell (the board's SupIzq).</summary>
+        static System.Drawing.Point Ventana(Page pagina)
         {
-            using (var lector = new StreamReader(typeof(PageBoxView).Assembly.GetManifestResourceStream("GoMaster." + ruta)))
-                return lector.ReadToEnd();
+            var tablero = Campo(pagina, "Tablero");
+            return (System.Drawing.Point)tablero.GetType().GetField("SupIzq").GetValue(tablero);
         }
-
-        static System.Drawing.Point Ventana(PageBoxView pagina) => ((TableroGo)Campo(pagina, "Tablero")).SupIzq;
 
         static object Campo(object o, string nombre) =>
             o.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
