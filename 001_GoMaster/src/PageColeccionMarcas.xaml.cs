@@ -98,8 +98,8 @@ namespace GoMaster
 	        ocProblemas.Add(pvm);
         }
 			}
-			// Only resolutions stored under this collection's id are counted, and both Resuelto
-			// and ResueltoConError count as solved.
+			// Only resolutions stored under this collection's id are counted, and both resuelto1a
+			// and resuelto2a count as solved.
 			numProblemasBien = listaResols.Where(x => x.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a) || x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
 			int porcenResueltos;
 			if (coleccion.NumProblemas > 0)
@@ -230,7 +230,7 @@ namespace GoMaster
 			}else{
 					res = App.DAUtil_Resolucion.GetResolucion(idInt, coleccion.Id).FirstOrDefault();
 			}
-			// A stored NoResuelto row is passed on as null, the same as a problem with no stored
+			// A stored noIntentado row is passed on as null, the same as a problem with no stored
 			// resolution.
 			if (res != null && res.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
 			{
