@@ -636,27 +636,27 @@ namespace GoMaster
 		public Ko PosicionKo(Point pos)
 		{
 			Point df;
-			// Starts from a new inactive Ko, so the ko before the move stays intact for the caller.
-			this.Ko = new Ko();
+			// A new Ko is returned; this.Ko, the ko before the move, is left as it is.
+			Ko ko = new Ko();
 
 			df = Abajo(pos);
 			if (PosibleKo(df))
 			{
-				Ko.Asignar(df);
+				ko.Asignar(df);
 			}
 
 			df = Arriba(pos);
 			// A second candidate returns at once with the first point kept. The earlier calls to
 			// Ko.Asignar presumably set Activo, otherwise this check has no effect.
-			if (PosibleKo(df)) { if (!this.Ko.Activo) { Ko.Asignar(df); } else { return this.Ko; } }
+			if (PosibleKo(df)) { if (!ko.Activo) { ko.Asignar(df); } else { return ko; } }
 
 			df = Izquierda(pos);
-			if (PosibleKo(df)) { if (!this.Ko.Activo) { Ko.Asignar(df); } else { return this.Ko; } }
+			if (PosibleKo(df)) { if (!ko.Activo) { ko.Asignar(df); } else { return ko; } }
 
 			df = Derecha(pos);
-			if (PosibleKo(df)) { if (!this.Ko.Activo) { Ko.Asignar(df); } else { return this.Ko; } }
+			if (PosibleKo(df)) { if (!ko.Activo) { ko.Asignar(df); } else { return ko; } }
 
-			return this.Ko;
+			return ko;
 		}
 
 		public bool PosibleKo(Point pos)
@@ -822,9 +822,7 @@ namespace GoMaster
 			// The ko point is worked out before placing, because PosicionKo needs the capturable
 			// neighbour still on the board, and set after it, so the move is recorded with the ko
 			// that stood before it.
-			Ko koAntes = Ko;
 			Ko koNuevo = PosicionKo(posicion);
-			Ko = koAntes;
 			PonerPiedra(posicion, MueveBlanca);
 			Ko = koNuevo;
 
@@ -868,9 +866,7 @@ namespace GoMaster
 			}
 
 			Ultima = pos;
-			Ko koAntes = Ko;
 			Ko koNuevo = PosicionKo(pos);
-			Ko = koAntes;
 			PonerPiedra(pos, blanca);
 			Ko = koNuevo;
 

@@ -1231,59 +1231,59 @@ namespace GoMaster
         /// </summary>
         public Ko PosicionKo(Point pos)
         {
-            // Starts from a new inactive Ko, so the ko before the move stays intact for the caller.
-            this.Ko = new Ko();
+            // A new Ko is returned; this.Ko, the ko before the move, is left as it is.
+            Ko ko = new Ko();
             if (this.EsPasar(pos))
             {
-                return this.Ko;
+                return ko;
             }
 
             Point p = this.Abajo(pos);
             if (this.PosibleKo(p))
             {
-                this.Ko.Asignar(p);
+                ko.Asignar(p);
             }
 
             p = this.Arriba(pos);
             if (this.PosibleKo(p))
             {
-                if (!this.Ko.Activo)
+                if (!ko.Activo)
                 {
-                    this.Ko.Asignar(p);
+                    ko.Asignar(p);
                 }
                 else
                 {
-                    return this.Ko;
+                    return ko;
                 }
             }
 
             p = this.Izquierda(pos);
             if (this.PosibleKo(p))
             {
-                if (!this.Ko.Activo)
+                if (!ko.Activo)
                 {
-                    this.Ko.Asignar(p);
+                    ko.Asignar(p);
                 }
                 else
                 {
-                    return this.Ko;
+                    return ko;
                 }
             }
 
             p = this.Derecha(pos);
             if (this.PosibleKo(p))
             {
-                if (!this.Ko.Activo)
+                if (!ko.Activo)
                 {
-                    this.Ko.Asignar(p);
+                    ko.Asignar(p);
                 }
                 else
                 {
-                    return this.Ko;
+                    return ko;
                 }
             }
 
-            return this.Ko;
+            return ko;
 
         }
 
@@ -1525,9 +1525,7 @@ namespace GoMaster
             this.Ultima = p2;
             // Ko is computed before PonerPiedra, while the stone to take is still on the board, and
             // set after it, so the move is recorded with the ko that stood before it.
-            Ko koAntes = this.Ko;
             Ko koNuevo = this.PosicionKo(p2);
-            this.Ko = koAntes;
             this.PonerPiedra(p2, this.MueveBlanca, true);
             this.Ko = koNuevo;
             if (this.NumPiedrasGrupo(p2) > 1)
@@ -1569,9 +1567,7 @@ namespace GoMaster
             this.Ultima = pos;
             // Ko must be computed before the stone is placed, because placing it removes the stone
             // PosicionKo looks for; it is set after, so the move is recorded with the ko before it.
-            Ko koAntes = this.Ko;
             Ko koNuevo = this.PosicionKo(pos);
-            this.Ko = koAntes;
             this.PonerPiedra(pos, blanca);
             this.Ko = koNuevo;
             // A capture that leaves the new stone joined to others is not a ko.
