@@ -17,7 +17,7 @@ namespace GoMaster
         public string Descripcion { get; set; }
         public int Nivel { get; set; }
         int _NumProblemas;
-        public int NumProblemas { get { return _NumProblemas; } set { if (_NumProblemas != value) { _NumProblemas = value; OnPropertyChanged("NumProblemas"); } } }
+        public int NumProblemas { get { return _NumProblemas; } set { if (_NumProblemas != value) { _NumProblemas = value; OnPropertyChanged("NumProblemas"); OnPropertyChanged("LBporcentaje1a"); OnPropertyChanged("LBporcentajeResueltos"); OnPropertyChanged("FraccionProgreso"); } } }
         public bool Bloqueada { get; set; }
         public string Carpeta { get; set; }
         public int NumCifras { get; set; }
@@ -56,11 +56,11 @@ namespace GoMaster
         public Rectangle LBporcentajeResueltos { get { double a = 0d; if (_Resueltos1a + _Resueltos2a > 0) a = 1d * (_Resueltos1a+_Resueltos2a) / _NumProblemas; return new Rectangle(0, 0, a, 1); } }
         int _Resueltos1a;
         /// <summary>
-        /// Both bar widths use this count, so both are re-signalled.
+        /// Both bar widths and the fraction text use this count, so all are re-signalled.
         /// </summary>
-        public int Resueltos1a { get { return _Resueltos1a; } set { if (_Resueltos1a != value) { _Resueltos1a = value; OnPropertyChanged("Resueltos1a"); OnPropertyChanged("LBporcentaje1a"); OnPropertyChanged("LBporcentajeResueltos"); } } }
+        public int Resueltos1a { get { return _Resueltos1a; } set { if (_Resueltos1a != value) { _Resueltos1a = value; OnPropertyChanged("Resueltos1a"); OnPropertyChanged("LBporcentaje1a"); OnPropertyChanged("LBporcentajeResueltos"); OnPropertyChanged("FraccionProgreso"); } } }
         int _Resueltos2a;
-        public int Resueltos2a { get { return _Resueltos2a; } set { if (_Resueltos2a != value) { _Resueltos2a = value; OnPropertyChanged("Resueltos2a"); OnPropertyChanged("LBporcentaje1a"); OnPropertyChanged("LBporcentajeResueltos"); } } }
+        public int Resueltos2a { get { return _Resueltos2a; } set { if (_Resueltos2a != value) { _Resueltos2a = value; OnPropertyChanged("Resueltos2a"); OnPropertyChanged("LBporcentaje1a"); OnPropertyChanged("LBporcentajeResueltos"); OnPropertyChanged("FraccionProgreso"); } } }
 
 
         string _NivelTexto;

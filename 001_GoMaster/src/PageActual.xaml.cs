@@ -60,7 +60,7 @@ namespace GoMaster {
 
             // Tutorial row shows only for problems 1 to 10 of collection 21 or 901. Otherwise its
             // grid is removed and row 5 is shrunk to 1, so the banner row can take 100 and a large
-            // banner.
+            // banner; a later call for those problems puts both back.
             if(datosGlobales.IdProblemaActual > 10 || (datosGlobales.IdColeccionActual != 21 && datosGlobales.IdColeccionActual != 901)) {
                 GridMarcoPrincipal.Children.Remove(GridBotonTutorial);
                 // Row indices follow the RowDefinitions in the XAML: 5 is the tutorial row and 6
@@ -69,12 +69,14 @@ namespace GoMaster {
                 GridMarcoPrincipal.RowDefinitions[6].Height = 100;
                 banner.Size = AdBanner.Sizes.LargeBanner;
             } else {
+                if(!GridMarcoPrincipal.Children.Contains(GridBotonTutorial)) GridMarcoPrincipal.Children.Add(GridBotonTutorial, 0, 5);
+                GridMarcoPrincipal.RowDefinitions[5].Height = 70;
                 GridMarcoPrincipal.RowDefinitions[6].Height = 50;
                 banner.Size = AdBanner.Sizes.Standardbanner;
             }
 
-            // A new banner is added to row 6 on every call without removing the earlier one, so
-            // each call stacks another banner in the same cell.
+            // The banner of an earlier call is replaced, not stacked in the same cell.
+            foreach(AdBanner anterior in GridMarcoPrincipal.Children.OfType<AdBanner>().ToList()) GridMarcoPrincipal.Children.Remove(anterior);
             GridMarcoPrincipal.Children.Add(banner, 0, 6);
         }
 

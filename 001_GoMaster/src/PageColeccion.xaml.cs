@@ -97,7 +97,9 @@ namespace GoMaster
 
             for (int i = coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
             {
-                Resolucion res = rtemp.Where(x => x.IdProblema == i).FirstOrDefault();
+                // A problem with no stored result (e.g. after a reset) gets the same blank
+                // Resolucion as in InicializarDatos, so its card is cleared too.
+                Resolucion res = rtemp.Where(x => x.IdProblema == i).FirstOrDefault() ?? new Resolucion { Intentos = 0, IdColeccion = coleccion.Id, IdProblema = i, ResolucionEnum = 0 };
                 if (res != null)
                 {
                     // The card is assumed to exist for every stored result; a result whose
@@ -168,9 +170,9 @@ namespace GoMaster
                 bool b = await DisplayAlert(Textos.Dialogos_Resetear_Coleccion, Textos.Dialogos_Se_perderan_todos_los_datos_RESETEO, Textos.Dialogos_Si, Textos.Dialogos_No);
                 if (b)
                 {
-                    // The cards are not cleared here; they still show the deleted results until
-                    // OnAppearing runs again.
+                    // The cards and the percentage are refreshed at once from the emptied table.
                     App.DAUtil_Resolucion.DeleteResolucionesColeccion(coleccion.Id);
+                    OnAppearing();
                     await DisplayAlert(Textos.Dialogos_Exito, Textos.Dialogos_Coleccion_reseteada, Textos.Dialogos_Vale);
                 }
             }

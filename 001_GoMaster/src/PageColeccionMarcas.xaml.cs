@@ -140,13 +140,14 @@ namespace GoMaster
 				{
 					if (res != null)
 					{
-						// The card is matched by the real problem id only, because positions in a
-						// special collection are not stable identifiers.
-						var pvmBd = ocProblemas.Where(x => x.IdProblemaReal.Equals(res.IdProblema)).FirstOrDefault();
+						// The card is matched by the real problem id and collection, because positions
+						// in a special collection are not stable identifiers and two collections share
+						// problem numbers. A resolution listed since the cards were built has none.
+						var pvmBd = ocProblemas.Where(x => x.IdProblemaReal.Equals(res.IdProblema) && x.IdColeccionReal.Equals(res.IdColeccion)).FirstOrDefault();
 						//si no ha cambiado nada, no toco nada
-						if(pvmBd.ImagenResolucion!=res.ImagenResolucion || 
+						if(pvmBd != null && (pvmBd.ImagenResolucion!=res.ImagenResolucion || 
 						   pvmBd.Intentos!=res.Intentos ||
-						   pvmBd.ImagenMarcado!=res.ImagenMarcado){
+						   pvmBd.ImagenMarcado!=res.ImagenMarcado)){
 							pvmBd.ImagenMarcado = res.ImagenMarcado;
 							pvmBd.ImagenResolucion = res.ImagenResolucion;
 							pvmBd.Intentos = res.Intentos;
@@ -173,7 +174,9 @@ namespace GoMaster
 				var listaResols = App.DAUtil_Resolucion.GetResolucionesFromColeccion(coleccion.Id);
 				for (int i = (int)coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
 				{
-					var res = listaResols.Where(x => x.IdProblema == i).FirstOrDefault();
+					// A problem with no stored resolution (e.g. after a reset) gets the same
+					// placeholder as in InicializarDatos, so its card is cleared too.
+					var res = listaResols.Where(x => x.IdProblema == i).FirstOrDefault() ?? new Resolucion() { Intentos = 0, IdColeccion = coleccion.Id, IdProblema = i, ResolucionEnum = (int)Constants.Resolucion.noIntentado };
 					if (res != null)
 					{
 						// In normal collections the card's IdProblema is the real problem id, so
@@ -259,9 +262,10 @@ namespace GoMaster
 				{
 					if (await DisplayAlert(Textos.Dialogos_Resetear_Coleccion, Textos.Dialogos_Se_perderan_todos_los_datos_RESETEO, Textos.Dialogos_Si, Textos.Dialogos_No))
 					{
-						// This removes every saved result of the collection. The cards and
-						// percentage are not refreshed here.
+						// This removes every saved result of the collection; the cards and the
+						// percentage are refreshed at once.
 						App.DAUtil_Resolucion.DeleteResolucionesColeccion(coleccion.Id);
+						OnAppearing();
 						await DisplayAlert(Textos.Dialogos_Exito, Textos.Dialogos_Coleccion_reseteada, Textos.Dialogos_Vale);
 					}
 				}

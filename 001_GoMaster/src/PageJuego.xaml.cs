@@ -335,11 +335,11 @@ namespace GoMaster
             //se adaptan filas y columnas al nuevo tablero
             for (int i = 0; i < numFilas; i++)
             {
-                // Rows are sized from the width, like the columns, so cells stay square. The
-                // height isn't used.
+                // Rows are sized from the width, like the columns, and both by the larger count,
+                // so cells stay square and fit. The height isn't used.
                 GridTableroJuego.RowDefinitions.Add(new RowDefinition
                 {
-                    Height = new GridLength((width) / numFilas)
+                    Height = new GridLength((width) / Math.Max(numFilas, numColumnas))
                 });
             }
 
@@ -347,7 +347,7 @@ namespace GoMaster
             {
                 GridTableroJuego.ColumnDefinitions.Add(new ColumnDefinition
                 {
-                    Width = new GridLength((width) / numColumnas)
+                    Width = new GridLength((width) / Math.Max(numFilas, numColumnas))
                 });
             }
 

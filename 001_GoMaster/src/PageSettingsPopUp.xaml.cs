@@ -178,6 +178,8 @@ namespace GoMaster
             AddButton (piedrasBlancas, 0, 0, 50);
             AddButton (piedrasBlancas, 55, 0, 50);
             AddButton (piedrasBlancas, 110, 0, 50);
+            AddButton (piedrasBlancas, 165, 0, 50);
+            AddButton (piedrasBlancas, 220, 0, 50);
 
             lblPiedraNegra = CreateSectionLabel ("Piedra Negra:", Color.Transparent);
 

@@ -222,8 +222,8 @@ namespace GoMaster
 					{
 						foreach (string punto in propiedad.LValores)
 						{
-							// This constructor has no page, and PonerPiedra records a move through
-							// RegistrarMovimiento, which calls PaginaJuego without a null check.
+							// This constructor has no page; PonerPiedra records a move through
+							// RegistrarMovimiento, which then skips the page.
 							PonerPiedra(sgfPunto2Point(punto), true);
 						}
 					}
@@ -250,14 +250,13 @@ namespace GoMaster
 
 			// Comprobar Si Tiene Solución
 			bool tieneSolucion = ContieneSolucion(CollectionSGF.LArboles);
-			// Inicializaciones calls PaginaJuego directly, so both SGF constructors depend on a
-			// page being available at this point.
-			PaginaJuego.MostrarMensaje(tieneSolucion ? "Tiene Solución" : "No tiene Solución");
+			// Without a page (the constructor that takes only the SGF) nothing is shown.
+			PaginaJuego?.MostrarMensaje(tieneSolucion ? "Tiene Solución" : "No tiene Solución");
 
 			// Actualizar los demás estados
 			if (tieneSolucion) {EstadoProblema = Estado.NoIniciado;
 			} else { EstadoProblema = Estado.Error; }
-			PaginaJuego.MostrarEstado(EstadoProblema);
+			PaginaJuego?.MostrarEstado(EstadoProblema);
 
 			// Recortar Tablero
 			Rectangle rectanguloContenedorTotal = AreaContenedora(CollectionSGF.LArboles);
@@ -1293,7 +1292,7 @@ namespace GoMaster
 			};
 
 			ListaMovimientos.Add(mov);
-			PaginaJuego.ActualizarResolucion(EstadoProblema);
+			PaginaJuego?.ActualizarResolucion(EstadoProblema);
 		}
 
 		// Para deshacer un movimiento, lo necesitamos ya hecho.

@@ -532,13 +532,13 @@ namespace GoMaster
             this.MueveBlanca = BandoJugador == Bando.BLANCO;
             // A problem with no node marked as correct goes to the Error state.
             bool ts = this.ContieneSolucion(this.CollectionSGF.LArboles);
-            this.PaginaBoxView.MostrarMensaje(ts ? Textos.Mensaje_TieneSolucion : Textos.Mensaje_NoTieneSolucion);
+            this.PaginaBoxView?.MostrarMensaje(ts ? Textos.Mensaje_TieneSolucion : Textos.Mensaje_NoTieneSolucion);
             if (ts)
                 this.EstadoProblema = Estado.NoIniciado;
             else
                 this.EstadoProblema = Estado.Error;
 
-            this.PaginaBoxView.MostrarEstado(this.EstadoProblema);
+            this.PaginaBoxView?.MostrarEstado(this.EstadoProblema);
 
 
             // Box around every stone and move in the tree. Button box around the B and W moves
@@ -2097,6 +2097,8 @@ namespace GoMaster
             foreach (string s in lValores)
             {
                 Point p = this.sgfPunto2Point(s);
+                // A pass (-2,-2) is no point of the board and would stretch the area out past (-1,-1).
+                if (this.EsPasar(p)) continue;
                 // Every point starts as a zero-size rectangle. Union then stretches the box. Width
                 // and height are spans, so the points 3 and 7 give X=3, Width=4.
                 if(area.Contains(-1, -1))
@@ -2182,6 +2184,8 @@ namespace GoMaster
             foreach (string s in lValores)
             {
                 Point p = this.sgfPunto2Point(s);
+                // A pass (-2,-2) is no point of the board and would stretch the area out past (-1,-1).
+                if (this.EsPasar(p)) continue;
                 if (area.Contains(-1, -1))
                 {
                     area = new Rectangle(p.X, p.Y, 0, 0);
@@ -2264,8 +2268,9 @@ namespace GoMaster
             this.ListaTriangulos = new List<Point>();
 
 
-            this.PaginaBoxView.BorrarElementosDeMarca();
-            this.PaginaBoxView.ActualizarResolucion(this.EstadoProblema);
+            // The constructor that takes only the SGF has no page view to update.
+            this.PaginaBoxView?.BorrarElementosDeMarca();
+            this.PaginaBoxView?.ActualizarResolucion(this.EstadoProblema);
 
             return;
         }

@@ -106,6 +106,9 @@ namespace GoMaster.Tests
             Aplicacion.Responder(T("Dialogos_Si"));
             Aplicacion.Responder(T("Dialogos_Vale"));
 
+            // The open list is cleared at once: the card of #150 and the percentage.
+            Assert.Equal("question.png", Imagen(Tarjetas(lista)[49]));
+            Assert.Equal("0%", lista.FindByName<Label>("labPorcentajeResueltos").Text);
             Assert.Empty(App.DAUtil_Resolucion.GetResolucionesFromColeccion(27));
             Assert.Single(App.DAUtil_Resolucion.GetResolucionesFromColeccion(32));
 
@@ -116,6 +119,49 @@ namespace GoMaster.Tests
             Assert.Equal(T("Dialogos_EstaColeccionNoPuedeSerReseteada"), Assert.Single(Aplicacion.Dialogos).Message);
             Aplicacion.Responder(T("Dialogos_Vale"));
             Assert.Single(App.DAUtil_Resolucion.GetResolucionesFromColeccion(32));
+        }
+
+        [Fact]
+        public void LaPaginaDeUnaColeccionSeVaciaAlResetearla()
+        {
+            Aplicacion.ArrancarInstalacionNueva();
+            Guardar(26, 3, 3, 1);
+            var globales = Aplicacion.Principal.datosGlobales;
+            globales.IdColeccionActual = 26;
+            Aplicacion.Principal.Navigation.PushModalAsync(new PageColeccion(globales), false);
+            Aplicacion.Correr();
+            var pagina = Assert.IsType<PageColeccion>(Aplicacion.Arriba);
+            Assert.Equal(("check.png", "1%"), (Imagen(Tarjetas(pagina)[2]), pagina.FindByName<Label>("labPorcentajeResueltos").Text));
+
+            Aplicacion.Pulsar(pagina.FindByName<Button>("btn_Ajustes"));
+            Aplicacion.Responder(T("Dialogos_Resetear_Coleccion"));
+            Aplicacion.Responder(T("Dialogos_Si"));
+            Aplicacion.Responder(T("Dialogos_Vale"));
+
+            Assert.Equal(("question.png", "0%"), (Imagen(Tarjetas(pagina)[2]), pagina.FindByName<Label>("labPorcentajeResueltos").Text));
+        }
+
+        [Fact]
+        public void EnLaListaDeMarcadosCadaTarjetaSeActualizaConSuProblemaAunqueOtraColeccionTengaElMismoNumero()
+        {
+            // #7 of collection 21 and #7 of 26 (prob0007.sgf of CC02: aj is wrong), both failed and bookmarked.
+            Aplicacion.ArrancarInstalacionNueva();
+            Guardar(21, 7, 1, 3, marcado: true); Guardar(26, 7, 1, 0, marcado: true);
+            Aplicacion.Pestana(1);
+            Aplicacion.Pulsar(Aplicacion.Buscar<Button>(Fila((PageColecciones)Aplicacion.Principal.CurrentPage, 950)).Single());
+            var lista = (PageColeccionMarcas)Aplicacion.Arriba;
+
+            Aplicacion.Pulsar(Aplicacion.Buscar<Button>(Tarjetas(lista)[1]).Single());
+            var tablero = Assert.IsType<PageBoxView>(Aplicacion.Arriba);
+            Goban.Tocar(tablero, "aj");
+            // Bookmarked meanwhile, so the list has no card for it.
+            Guardar(31, 9, 2, marcado: true);
+            Goban.Boton(tablero, "btn_Salir");
+
+            Assert.Same(lista, Aplicacion.Arriba);
+            // The attempts of each card: #7 of 21 keeps its 3, #7 of 26 has the new failure.
+            Assert.Equal(new[] { "3", "1" }, Tarjetas(lista).Select(t => Aplicacion.Buscar<Label>(t).Last().Text));
+            Assert.Equal("33%", lista.FindByName<Label>("labPorcentajeResueltos").Text);
         }
 
         static readonly ResourceManager recursos = new ResourceManager("GoMaster.Idiomas.Textos", typeof(App).Assembly);
@@ -146,7 +192,7 @@ namespace GoMaster.Tests
             Aplicacion.Buscar<Label>(fila).Where(l => l.IsVisible).Select(l => l.Text).ToArray();
 
         /// <summary>The cards of the problem list, made from its template as the platform does.</summary>
-        static View[] Tarjetas(PageColeccionMarcas lista)
+        static View[] Tarjetas(ContentPage lista)
         {
             var vista = lista.FindByName<CollectionView>("ListaProblemas");
             return vista.ItemsSource.Cast<object>().Select(item =>
@@ -157,5 +203,8 @@ namespace GoMaster.Tests
                 return tarjeta;
             }).ToArray();
         }
+
+        /// <summary>The result image of a card.</summary>
+        static string Imagen(View tarjeta) => ((FileImageSource)Aplicacion.Buscar<Image>(tarjeta).First().Source).File;
     }
 }

@@ -30,6 +30,26 @@ namespace GoMaster.Tests
             Assert.Equal(2, segundo.VecesIniciadaApp);
         }
 
+        [Fact]
+        public void ActualizarLaPaginaActualQuitaYDevuelveElTutorialYCambiaElAnuncio()
+        {
+            Aplicacion.ArrancarInstalacionNueva();
+            var actual = (PageActual)Aplicacion.Principal.Children[0];
+            var globales = Aplicacion.Principal.datosGlobales;
+            var marco = actual.FindByName<Grid>("GridMarcoPrincipal");
+            var tutorial = actual.FindByName<Grid>("GridBotonTutorial");
+
+            globales.IdProblemaActual = 11;
+            actual.ActualizarDatos(globales);
+            Assert.DoesNotContain(tutorial, marco.Children);
+
+            globales.IdProblemaActual = 1;
+            actual.ActualizarDatos(globales);
+            Assert.Contains(tutorial, marco.Children);
+            Assert.Equal(70, marco.RowDefinitions[5].Height.Value);
+            Assert.Equal(AdBanner.Sizes.Standardbanner, Assert.Single(marco.Children.OfType<AdBanner>()).Size);
+        }
+
         /// <summary>The Settings rows as the file on disk holds them.</summary>
         static Settings[] LeerAjustes()
         {

@@ -39,6 +39,21 @@ namespace GoMaster.Tests
             Assert.Empty(sinResolver);
         }
 
+        [Fact]
+        public void LosTablerosSinPaginaSeConstruyenDesdeElSgfConSusPiedras()
+        {
+            // prob0001.sgf of CC01: five black and two white setup stones.
+            string sgf;
+            using (var lector = new System.IO.StreamReader(typeof(App).Assembly.GetManifestResourceStream("GoMaster.ProblemasCC01.prob0001.sgf")))
+                sgf = lector.ReadToEnd();
+
+            var tableroGo = new TableroGo(sgf);
+            var tablero = new Tablero(sgf);
+
+            Assert.Equal((Estado.NoIniciado, 7), (tableroGo.EstadoProblema, tableroGo.Board.Cast<int>().Count(c => c == 1 || c == 2)));
+            Assert.Equal((Estado.NoIniciado, 7), (tablero.EstadoProblema, tablero.Board.Cast<int>().Count(c => c == 1 || c == 2)));
+        }
+
         static bool Resolver(PageBoxView tablero)
         {
             for (int jugada = 0; jugada < 30; jugada++)
