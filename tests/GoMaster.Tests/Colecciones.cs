@@ -205,6 +205,6 @@ namespace GoMaster.Tests
         }
 
         /// <summary>The result image of a card.</summary>
-        static string Imagen(View tarjeta) => ((FileImageSource)Aplicacion.Buscar<Image>(tarjeta).First().Source).File;
+        static string Imagen(View tarjeta) => Goban.Archivo(Aplicacion.Buscar<Image>(tarjeta).First());
     }
 }
