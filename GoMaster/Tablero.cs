@@ -131,8 +131,8 @@ namespace GoMaster
 			{
 				// Value 3 marks the frame; SePuedePonerDebidoA treats it as blocking, and since it
 				// never equals 0, 1 or 2, liberty and group walks stop there.
-				Board[i, 0] = 3; /*ilegal*/ Board[i, size + 1] = 3; /*ilegal*/
-				Board[0, i] = 3; /*ilegal*/ Board[size + 1, i] = 3; /*ilegal*/
+				Board[i, 0] = Constants.Piedra.FUERA; /*ilegal*/ Board[i, size + 1] = Constants.Piedra.FUERA; /*ilegal*/
+				Board[0, i] = Constants.Piedra.FUERA; /*ilegal*/ Board[size + 1, i] = Constants.Piedra.FUERA; /*ilegal*/
 			}
 		}
 
@@ -143,8 +143,8 @@ namespace GoMaster
 
 			for (int i = 0; i < (size + 2); i++)
 			{
-				Board[i, 0] = 3; /*ilegal*/ Board[i, size + 1] = 3; /*ilegal*/
-				Board[0, i] = 3; /*ilegal*/ Board[size + 1, i] = 3; /*ilegal*/
+				Board[i, 0] = Constants.Piedra.FUERA; /*ilegal*/ Board[i, size + 1] = Constants.Piedra.FUERA; /*ilegal*/
+				Board[0, i] = Constants.Piedra.FUERA; /*ilegal*/ Board[size + 1, i] = Constants.Piedra.FUERA; /*ilegal*/
 			}
 		}
 
@@ -156,8 +156,8 @@ namespace GoMaster
 
 			for (int i = 0; i < (Size + 2); i++)
 			{
-				Board[i, 0] = 3; /*ilegal*/ Board[i, Size + 1] = 3; /*ilegal*/
-				Board[0, i] = 3; /*ilegal*/ Board[Size + 1, i] = 3; /*ilegal*/
+				Board[i, 0] = Constants.Piedra.FUERA; /*ilegal*/ Board[i, Size + 1] = Constants.Piedra.FUERA; /*ilegal*/
+				Board[0, i] = Constants.Piedra.FUERA; /*ilegal*/ Board[Size + 1, i] = Constants.Piedra.FUERA; /*ilegal*/
 			}
 
 			Collection collectionSGF = new Collection(sgf);
@@ -206,8 +206,8 @@ namespace GoMaster
 
 			for (int i = 0; i < (Size + 2); i++)
 			{
-				Board[i, 0] = 3; /*ilegal*/ Board[i, Size + 1] = 3; /*ilegal*/
-				Board[0, i] = 3; /*ilegal*/ Board[Size + 1, i] = 3; /*ilegal*/
+				Board[i, 0] = Constants.Piedra.FUERA; /*ilegal*/ Board[i, Size + 1] = Constants.Piedra.FUERA; /*ilegal*/
+				Board[0, i] = Constants.Piedra.FUERA; /*ilegal*/ Board[Size + 1, i] = Constants.Piedra.FUERA; /*ilegal*/
 			}
 
 			Collection collectionSGF = new Collection(sgf);
@@ -246,7 +246,7 @@ namespace GoMaster
 		{
 			SiguientesMovimientos = GetSiguientesMovimientos(CollectionSGF);
 			BandoJugador = GetBandoJugador(CollectionSGF);
-			MueveBlanca = (BandoJugador == Bando.BLANCO) ? true : false;
+			MueveBlanca = BandoJugador == Bando.BLANCO;
 
 			// Comprobar Si Tiene Solución
 			bool tieneSolucion = ContieneSolucion(CollectionSGF.LArboles);
@@ -271,10 +271,10 @@ namespace GoMaster
 
 			// The button area uses a one-line margin and only counts B and W moves, not the setup
 			// stones.
-			int PreleftMargenInfDer = rectanguloContenedorBotones.X - 1;
-			int PosrightMargenInfDer = rectanguloContenedorBotones.Right + 1;
-			int PretopMargenInfDer = rectanguloContenedorBotones.Y - 1;
-			int PosbotMargenInfDer = rectanguloContenedorBotones.Bottom + 1;
+			int PreleftBotones = rectanguloContenedorBotones.X - 1;
+			int PosrightBotones = rectanguloContenedorBotones.Right + 1;
+			int PretopBotones = rectanguloContenedorBotones.Y - 1;
+			int PosbotBotones = rectanguloContenedorBotones.Bottom + 1;
 
 			// Control de Tamaños Mínimos del tablero
 			if (PreleftIntersecciones < 1) { PreleftIntersecciones = 1; }
@@ -283,10 +283,10 @@ namespace GoMaster
 			if (PosbotIntersecciones > Size) { PosbotIntersecciones = Size; }
 
 			// Control de compensación vertical y horizontal de los márgenes de intersecciones
-			if (PreleftMargenInfDer < 1) { PreleftMargenInfDer = 1; }
-			if (PretopMargenInfDer < 1) { PretopMargenInfDer = 1; }
-			if (PosrightMargenInfDer > Size) { PosrightMargenInfDer = Size; }
-			if (PosbotMargenInfDer > Size) { PosbotMargenInfDer = Size; }
+			if (PreleftBotones < 1) { PreleftBotones = 1; }
+			if (PretopBotones < 1) { PretopBotones = 1; }
+			if (PosrightBotones > Size) { PosrightBotones = Size; }
+			if (PosbotBotones > Size) { PosbotBotones = Size; }
 
 			// Control de la forma del tablero
 			while ((PosrightIntersecciones - PreleftIntersecciones) > (PosbotIntersecciones - PretopIntersecciones))
@@ -325,8 +325,8 @@ namespace GoMaster
 			SupIzq = new Point(PreleftIntersecciones, PretopIntersecciones);
 			InfDer = new Point(PosrightIntersecciones, PosbotIntersecciones);
 
-            SupIzqBot = new Point(PreleftMargenInfDer, PretopMargenInfDer);
-            InfDerBot = new Point(PosrightMargenInfDer, PosbotMargenInfDer);
+            SupIzqBot = new Point(PreleftBotones, PretopBotones);
+            InfDerBot = new Point(PosrightBotones, PosbotBotones);
 		}
 
 		public void Poner(int color, Point p)
@@ -342,9 +342,9 @@ namespace GoMaster
 		{
 			// The lists start empty on purpose, because the recursive overload skips any point
 			// already in the group list.
-			List<Point> Grupo = new List<Point>();
-			List<Point> LIbres = new List<Point>();
-			return Libertades(p, ref Grupo, ref LIbres);
+			List<Point> grupo = new List<Point>();
+			List<Point> libres = new List<Point>();
+			return Libertades(p, ref grupo, ref libres);
 		}
 
 		/// <summary>
@@ -373,7 +373,7 @@ namespace GoMaster
 			}
 
 			// Neighbours that hold the other colour or the frame value 3 add nothing to the count.
-			if (PiedraEn(Izquierda(p)) == 0)
+			if (PiedraEn(Izquierda(p)) == Constants.Piedra.LIBRE)
 			{
 				if (!libs.Contains(Izquierda(p)))
 				{
@@ -387,7 +387,7 @@ namespace GoMaster
 				l += Libertades(Izquierda(p), ref grupo, ref libs);
 			}
 
-			if (PiedraEn(Derecha(p)) == 0)
+			if (PiedraEn(Derecha(p)) == Constants.Piedra.LIBRE)
 			{
 				if (!libs.Contains(Derecha(p)))
 				{
@@ -401,7 +401,7 @@ namespace GoMaster
 				l += Libertades(Derecha(p), ref grupo, ref libs);
 			}
 
-			if (PiedraEn(Arriba(p)) == 0)
+			if (PiedraEn(Arriba(p)) == Constants.Piedra.LIBRE)
 			{
 				if (!libs.Contains(Arriba(p)))
 				{
@@ -415,7 +415,7 @@ namespace GoMaster
 				l += Libertades(Arriba(p), ref grupo, ref libs);
 			}
 
-			if (PiedraEn(Abajo(p)) == 0)
+			if (PiedraEn(Abajo(p)) == Constants.Piedra.LIBRE)
 			{
 				if (!libs.Contains(Abajo(p)))
 				{
@@ -433,15 +433,15 @@ namespace GoMaster
 		}
 		public bool EsLibre(Point pos)
 		{
-			return (Board[pos.X, pos.Y] == 0) ? true : false;
+			return Board[pos.X, pos.Y] == Constants.Piedra.LIBRE;
 		}
 		public bool EsBlanca(Point pos)
 		{
-			return (Board[pos.X, pos.Y] == 2) ? true : false;
+			return Board[pos.X, pos.Y] == Constants.Piedra.BLANCA;
 		}
 		public bool EsNegra(Point pos)
 		{
-			return (Board[pos.X, pos.Y] == 1) ? true : false;
+			return Board[pos.X, pos.Y] == Constants.Piedra.NEGRA;
 		}
 
 		/// <summary>
@@ -465,27 +465,23 @@ namespace GoMaster
 
 		Point Izquierda(Point p)
 		{
-			Point posIzq = new Point(p.X - 1, p.Y);
-			return posIzq;
+			return new Point(p.X - 1, p.Y);
 		}
 
 		Point Derecha(Point p)
 		{
-			Point posDer = new Point(p.X + 1, p.Y);
-			return posDer;
+			return new Point(p.X + 1, p.Y);
 		}
 		Point Arriba(Point p)
 		{
 			// Arriba adds to Y and Abajo subtracts from it; PuedePoner and the capture check look
 			// in all four directions, so the naming does not change the result.
-			Point posArr = new Point(p.X, p.Y + 1);
-			return posArr;
+			return new Point(p.X, p.Y + 1);
 		}
 
 		Point Abajo(Point p)
 		{
-			Point posAba = new Point(p.X, p.Y - 1);
-			return posAba;
+			return new Point(p.X, p.Y - 1);
 		}
 
 		/// <summary>
@@ -495,12 +491,12 @@ namespace GoMaster
 		/// </summary>
 		public bool PuedePoner(Point pos)
 		{
-			bool v = false;
-			if (SePuedePonerDebidoA(Abajo(pos))) { v = true; }
-			if (SePuedePonerDebidoA(Arriba(pos))) { v = true; }
-			if (SePuedePonerDebidoA(Izquierda(pos))) { v = true; }
-			if (SePuedePonerDebidoA(Derecha(pos))) { v = true; }
-			return v;
+			bool sePuede = false;
+			if (SePuedePonerDebidoA(Abajo(pos))) { sePuede = true; }
+			if (SePuedePonerDebidoA(Arriba(pos))) { sePuede = true; }
+			if (SePuedePonerDebidoA(Izquierda(pos))) { sePuede = true; }
+			if (SePuedePonerDebidoA(Derecha(pos))) { sePuede = true; }
+			return sePuede;
 		}
 
 		// Esta función comprueba que puede mover o poner una pieza en la posición pos
@@ -510,7 +506,7 @@ namespace GoMaster
 			int piedra = PiedraEn(pos);
 
 			if (piedra == Constants.Piedra.LIBRE) { return true; }
-			if (piedra == 3) { return false; }
+			if (piedra == Constants.Piedra.FUERA) { return false; }
 
 			//Si la piedra es de mi color y tiene más de una libertad -> Puedo poner
 			if (piedra == ((MueveBlanca) ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA))
@@ -539,36 +535,36 @@ namespace GoMaster
 		/// <param name="pos">La posición donde se registrará la piedra vacía</param>
 		public void Eliminar(Point pos)
 		{
-			Board[pos.X, pos.Y] = 0;
+			Board[pos.X, pos.Y] = Constants.Piedra.LIBRE;
 		}
 
 		public void MatarGruposAdyacentesA(Point pos, List<Point> lpM)
 		{
 			// PonerPiedra sets MueveBlanca to the mover before calling this, so the inverted
 			// ternary selects the opponent's colour, meaning the groups that can be captured.
-			int miColor = (MueveBlanca) ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
-			Point df;
-			df = Abajo(pos);
+			int colorEnemigo = (MueveBlanca) ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
+			Point vecino;
+			vecino = Abajo(pos);
 			// Liberties are read before any stone is placed, so a group that counts exactly 1 has
 			// the point being played as its last liberty.
-			if (PiedraEn(df) == miColor && Libertades(df) == 1)
+			if (PiedraEn(vecino) == colorEnemigo && Libertades(vecino) == 1)
 			{
-				MatarGrupoEn(df, lpM);
+				MatarGrupoEn(vecino, lpM);
 			}
-			df = Arriba(pos);
-			if (PiedraEn(df) == miColor && Libertades(df) == 1)
+			vecino = Arriba(pos);
+			if (PiedraEn(vecino) == colorEnemigo && Libertades(vecino) == 1)
 			{
-				MatarGrupoEn(df, lpM);
+				MatarGrupoEn(vecino, lpM);
 			}
-			df = Izquierda(pos);
-			if (PiedraEn(df) == miColor && Libertades(df) == 1)
+			vecino = Izquierda(pos);
+			if (PiedraEn(vecino) == colorEnemigo && Libertades(vecino) == 1)
 			{
-				MatarGrupoEn(df, lpM);
+				MatarGrupoEn(vecino, lpM);
 			}
-			df = Derecha(pos);
-			if (PiedraEn(df) == miColor && Libertades(df) == 1)
+			vecino = Derecha(pos);
+			if (PiedraEn(vecino) == colorEnemigo && Libertades(vecino) == 1)
 			{
-				MatarGrupoEn(df, lpM);
+				MatarGrupoEn(vecino, lpM);
 			}
 		}
 
@@ -580,10 +576,10 @@ namespace GoMaster
 			PiedrasGrupo(x, l).ForEach(delegate (Point pun)
 			{
 				lpM.Add(pun);
-				Board[pun.X, pun.Y] = 0;
+				Board[pun.X, pun.Y] = Constants.Piedra.LIBRE;
 				// PaginaJuego is used without a null check here, so capturing requires a page; the
 				// constructors without a page only avoid this when no capture happens.
-				this.PaginaJuego.DIBUJARHueco(new Point(pun.X, pun.Y), Size);
+				this.PaginaJuego.DIBUJARHueco(pun, Size);
 			});
 		}
 
@@ -634,26 +630,26 @@ namespace GoMaster
 		/// </summary>
 		public Ko PosicionKo(Point pos)
 		{
-			Point df;
+			Point vecino;
 			// A new Ko is returned; this.Ko, the ko before the move, is left as it is.
 			Ko ko = new Ko();
 
-			df = Abajo(pos);
-			if (PosibleKo(df))
+			vecino = Abajo(pos);
+			if (PosibleKo(vecino))
 			{
-				ko.Asignar(df);
+				ko.Asignar(vecino);
 			}
 
-			df = Arriba(pos);
+			vecino = Arriba(pos);
 			// A second candidate returns at once with the first point kept. The earlier calls to
 			// Ko.Asignar presumably set Activo, otherwise this check has no effect.
-			if (PosibleKo(df)) { if (!ko.Activo) { ko.Asignar(df); } else { return ko; } }
+			if (PosibleKo(vecino)) { if (!ko.Activo) { ko.Asignar(vecino); } else { return ko; } }
 
-			df = Izquierda(pos);
-			if (PosibleKo(df)) { if (!ko.Activo) { ko.Asignar(df); } else { return ko; } }
+			vecino = Izquierda(pos);
+			if (PosibleKo(vecino)) { if (!ko.Activo) { ko.Asignar(vecino); } else { return ko; } }
 
-			df = Derecha(pos);
-			if (PosibleKo(df)) { if (!ko.Activo) { ko.Asignar(df); } else { return ko; } }
+			vecino = Derecha(pos);
+			if (PosibleKo(vecino)) { if (!ko.Activo) { ko.Asignar(vecino); } else { return ko; } }
 
 			return ko;
 		}
@@ -847,13 +843,13 @@ namespace GoMaster
 				PaginaJuego.MostrarMensajeEmergente(Textos.Mensaje_MovimientoIlegalSitioOcupado);
 				// Return codes: 0 placed, 1 suicide, 2 ko, 3 occupied. Only 0 leads to a tree
 				// reply.
-				return 3;
+				return Constants.Movimiento.SITIO_OCUPADO;
 			}
 
 			if (!PuedePoner(pos))
 			{
 				PaginaJuego.MostrarMensajeEmergente(Textos.Mensaje_MovimientoIlegalSuicidio);
-				return 1;
+				return Constants.Movimiento.SUICIDIO;
 			}
 
 			// The ko check runs after PuedePoner, so a retake that would capture still gets
@@ -861,7 +857,7 @@ namespace GoMaster
 			if (Ko.Activo && pos.X == Ko.X && pos.Y == Ko.Y)
 			{
 				PaginaJuego.MostrarMensajeEmergente(Textos.Mensaje_MovimientoIlegalKo);
-				return 2;
+				return Constants.Movimiento.KO;
 			}
 
 			Ultima = pos;
@@ -874,7 +870,7 @@ namespace GoMaster
 				Ko.Activo = false;
 			}
 
-			return 0;
+			return Constants.Movimiento.CORRECTO;
 		}
 
 		public void PonerSiguiente(int x, int y)
@@ -888,7 +884,7 @@ namespace GoMaster
 			{
 				//////////////////     MOVIMIENTO     //////////////////
 				Point p = new Point(x, y);
-				if ((PonerPiedraComprobando(p, blanca) == 0))
+				if ((PonerPiedraComprobando(p, blanca) == Constants.Movimiento.CORRECTO))
 				{
 					//Mueve el otro jugador
 					RecorrerArbol(p);
@@ -948,8 +944,8 @@ namespace GoMaster
 			if (punto[3] != ']') { return new Point(); }
 
 			Point res = new Point();
-			res.X = punto[1] - ((int)'a') + 1;
-			res.Y = punto[2] - ((int)'a') + 1;
+			res.X = punto[1] - 'a' + 1;
+			res.Y = punto[2] - 'a' + 1;
 			/////// |  X ( 'a' - 'a'  ) + 1 = 1 inicio de la columna 1 del tablero |
 			/////// |  Y ( 'e' - 'a'  ) + 1 = 5 final  de la  fila   5 del tablero |
 			return res;
@@ -1326,9 +1322,9 @@ namespace GoMaster
 			}
 
 			Point t = mov.Lugar;
-			Board[t.X, t.Y] = 0;
+			Board[t.X, t.Y] = Constants.Piedra.LIBRE;
 
-			if (PaginaJuego != null) { PaginaJuego.DIBUJARHueco(new Point(t.X, t.Y), Size); }
+			if (PaginaJuego != null) { PaginaJuego.DIBUJARHueco(t, Size); }
 
 			ListaMovimientos.RemoveAt(ListaMovimientos.Count - 1);
 
@@ -1391,9 +1387,9 @@ namespace GoMaster
 					}
 
 					t = mov.Lugar;
-					Board[t.X, t.Y] = 0;
+					Board[t.X, t.Y] = Constants.Piedra.LIBRE;
 
-					if (PaginaJuego != null) { PaginaJuego.DIBUJARHueco(new Point(t.X, t.Y), Size); }
+					if (PaginaJuego != null) { PaginaJuego.DIBUJARHueco(t, Size); }
 
 					ListaMovimientos.RemoveAt(ListaMovimientos.Count - 1);
 

@@ -189,10 +189,10 @@ namespace GoMaster
             this.Board = new int[size + 2, size + 2];
             for (int x = 0; x < size + 2; x++)
             {
-                this.Board[x, 0] = 3;
-                this.Board[x, size + 1] = 3;
-                this.Board[0, x] = 3;
-                this.Board[size + 1, x] = 3;
+                this.Board[x, 0] = Constants.Piedra.FUERA;
+                this.Board[x, size + 1] = Constants.Piedra.FUERA;
+                this.Board[0, x] = Constants.Piedra.FUERA;
+                this.Board[size + 1, x] = Constants.Piedra.FUERA;
             }
         }
 
@@ -203,10 +203,10 @@ namespace GoMaster
             this.Board = new int[size + 2, size + 2];
             for (int x = 0; x < size + 2; x++)
             {
-                this.Board[x, 0] = 3;
-                this.Board[x, size + 1] = 3;
-                this.Board[0, x] = 3;
-                this.Board[size + 1, x] = 3;
+                this.Board[x, 0] = Constants.Piedra.FUERA;
+                this.Board[x, size + 1] = Constants.Piedra.FUERA;
+                this.Board[0, x] = Constants.Piedra.FUERA;
+                this.Board[size + 1, x] = Constants.Piedra.FUERA;
             }
         }
 
@@ -259,10 +259,10 @@ namespace GoMaster
             this.Board = new int[this.Size + 2, this.Size + 2];
             for (int x = 0; x < this.Size + 2; x++)
             {
-                this.Board[x, 0] = 3;
-                this.Board[x, this.Size + 1] = 3;
-                this.Board[0, x] = 3;
-                this.Board[this.Size + 1, x] = 3;
+                this.Board[x, 0] = Constants.Piedra.FUERA;
+                this.Board[x, this.Size + 1] = Constants.Piedra.FUERA;
+                this.Board[0, x] = Constants.Piedra.FUERA;
+                this.Board[this.Size + 1, x] = Constants.Piedra.FUERA;
             }
 
             this.ComentarioInicial = "";
@@ -292,10 +292,10 @@ namespace GoMaster
 
                     if (p.PropertyId == PropertyId.C)
                     {
-                        foreach (string s_cmentario in p.LValores)
+                        foreach (string s_comentario in p.LValores)
                         {
                             // If C has several values, the last one wins.
-                            this.ComentarioInicial = s_cmentario;
+                            this.ComentarioInicial = s_comentario;
                         }
                     }
 
@@ -359,11 +359,11 @@ namespace GoMaster
                 {
 
                     // Undoes SGF escaping inside the value: "\]" becomes "]" and "\\" becomes "\".
-                    var comentario3 = comentar_aux.Replace("\\]", "]").Replace("\\\\", "\\");
+                    var textoJSON = comentar_aux.Replace("\\]", "]").Replace("\\\\", "\\");
 
 
                     string idioma_actual = Textos.IdiomaActual;
-                    ComentarioJSON comentarioJSON = Newtonsoft.Json.JsonConvert.DeserializeObject<ComentarioJSON>(comentario3);
+                    ComentarioJSON comentarioJSON = Newtonsoft.Json.JsonConvert.DeserializeObject<ComentarioJSON>(textoJSON);
 
                     // Language match ignores case. If no entry matches, FirstOrDefault returns
                     // null and the next line throws, which sends control to the catch and the
@@ -385,7 +385,7 @@ namespace GoMaster
                                                x.Emergente.Equals(true))
                                                                   select x).FirstOrDefault();
 
-                    var comentario2 = idiomaComentarioEmergente.Comentario;
+                    var comentarioEmergente = idiomaComentarioEmergente.Comentario;
                     var titulo = idiomaComentarioEmergente.Titulo;
 
                     if (conEmergente)
@@ -393,11 +393,11 @@ namespace GoMaster
                         // The app name is used as the popup title when the entry has none.
                         if(String.IsNullOrEmpty(titulo))
                         {
-                            this.PaginaBoxView.MostrarMensajeEmergente(comentario2, "Go Master");
+                            this.PaginaBoxView.MostrarMensajeEmergente(comentarioEmergente, "Go Master");
                         }
                         else
                         {
-                            this.PaginaBoxView.MostrarMensajeEmergente(comentario2, titulo);
+                            this.PaginaBoxView.MostrarMensajeEmergente(comentarioEmergente, titulo);
                         }
                     }
 
@@ -470,10 +470,10 @@ namespace GoMaster
             this.Board = new int[this.Size + 2, this.Size + 2];
             for (int x = 0; x < this.Size + 2; x++)
             {
-                this.Board[x, 0] = 3;
-                this.Board[x, this.Size + 1] = 3;
-                this.Board[0, x] = 3;
-                this.Board[this.Size + 1, x] = 3;
+                this.Board[x, 0] = Constants.Piedra.FUERA;
+                this.Board[x, this.Size + 1] = Constants.Piedra.FUERA;
+                this.Board[0, x] = Constants.Piedra.FUERA;
+                this.Board[this.Size + 1, x] = Constants.Piedra.FUERA;
             }
 
 
@@ -531,9 +531,9 @@ namespace GoMaster
             // The player moves first, so the first side to move is the player's side.
             this.MueveBlanca = BandoJugador == Bando.BLANCO;
             // A problem with no node marked as correct goes to the Error state.
-            bool ts = this.ContieneSolucion(this.CollectionSGF.LArboles);
-            this.PaginaBoxView?.MostrarMensaje(ts ? Textos.Mensaje_TieneSolucion : Textos.Mensaje_NoTieneSolucion);
-            if (ts)
+            bool tieneSolucion = this.ContieneSolucion(this.CollectionSGF.LArboles);
+            this.PaginaBoxView?.MostrarMensaje(tieneSolucion ? Textos.Mensaje_TieneSolucion : Textos.Mensaje_NoTieneSolucion);
+            if (tieneSolucion)
                 this.EstadoProblema = Estado.NoIniciado;
             else
                 this.EstadoProblema = Estado.Error;
@@ -842,9 +842,9 @@ namespace GoMaster
         /// </summary>
         public int Libertades(Point p)
         {
-            List<Point> l1 = new List<Point>();
-            List<Point> l2 = new List<Point>();
-            return this.Libertades(p, ref l1, ref l2);
+            List<Point> grupo = new List<Point>();
+            List<Point> libres = new List<Point>();
+            return this.Libertades(p, ref grupo, ref libres);
         }
         /// <summary>
         /// Depth-first walk over the group at p. grupo holds stones already visited. libs holds
@@ -865,7 +865,7 @@ namespace GoMaster
 
             grupo.Add(p);
 
-            if (this.PiedraEn(this.Izquierda(p)) == 0)
+            if (this.PiedraEn(this.Izquierda(p)) == Constants.Piedra.LIBRE)
             {
                 if (!libs.Contains(this.Izquierda(p)))
                 {
@@ -887,7 +887,7 @@ namespace GoMaster
                 }
             }
 
-            if (this.PiedraEn(this.Derecha(p)) == 0)
+            if (this.PiedraEn(this.Derecha(p)) == Constants.Piedra.LIBRE)
             {
                 if (!libs.Contains(this.Derecha(p)))
                 {
@@ -908,7 +908,7 @@ namespace GoMaster
                 }
             }
 
-            if (this.PiedraEn(this.Arriba(p)) == 0)
+            if (this.PiedraEn(this.Arriba(p)) == Constants.Piedra.LIBRE)
             {
                 if (!libs.Contains(this.Arriba(p)))
                 {
@@ -930,7 +930,7 @@ namespace GoMaster
                 }
             }
 
-            if (this.PiedraEn(this.Abajo(p)) == 0)
+            if (this.PiedraEn(this.Abajo(p)) == Constants.Piedra.LIBRE)
             {
                 if (!libs.Contains(this.Abajo(p)))
                 {
@@ -960,20 +960,20 @@ namespace GoMaster
         /// </summary>
         public bool EsLibre(Point pos)
         {
-            return this.Board[pos.X, pos.Y] == 0;
+            return this.Board[pos.X, pos.Y] == Constants.Piedra.LIBRE;
         }
 
 
         public bool EsBlanca(Point pos)
         {
-            return this.Board[pos.X, pos.Y] == 2;
+            return this.Board[pos.X, pos.Y] == Constants.Piedra.BLANCA;
         }
 
 
 
         public bool EsNegra(Point pos)
         {
-            return this.Board[pos.X, pos.Y] == 1;
+            return this.Board[pos.X, pos.Y] == Constants.Piedra.NEGRA;
         }
 
         /// <summary>
@@ -981,13 +981,13 @@ namespace GoMaster
         /// </summary>
         public int ColorMueve()
         {
-            return this.MueveBlanca ? 2 : 1;
+            return this.MueveBlanca ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA;
         }
 
 
         public int ColorNoMueve()
         {
-            return this.MueveBlanca ? 1 : 2;
+            return this.MueveBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
         }
 
 
@@ -1059,19 +1059,19 @@ namespace GoMaster
         public bool SePuedePonerDebidoA(Point pos)
         {
             int col = this.PiedraEn(pos);
-            if (col == 0)
+            if (col == Constants.Piedra.LIBRE)
             {
                 return true;
             }
 
-            if (col != 3)
+            if (col != Constants.Piedra.FUERA)
             {
-                if (col != (this.MueveBlanca ? 2 : 1) && this.Libertades(pos) == 1)
+                if (col != (this.MueveBlanca ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA) && this.Libertades(pos) == 1)
                 {
                     return true;
                 }
 
-                if (col == (this.MueveBlanca ? 2 : 1) && this.Libertades(pos) > 1)
+                if (col == (this.MueveBlanca ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA) && this.Libertades(pos) > 1)
                 {
                     return true;
                 }
@@ -1082,7 +1082,7 @@ namespace GoMaster
 
         public void Eliminar(Point pos)
         {
-            this.Board[pos.X, pos.Y] = 0;
+            this.Board[pos.X, pos.Y] = Constants.Piedra.LIBRE;
         }
 
         /// <summary>
@@ -1097,7 +1097,7 @@ namespace GoMaster
             Point pos_aux;
 
             // MueveBlanca must already be set to the mover, so the enemy is the other colour.
-            int color_enemigo = this.MueveBlanca ? 1 : 2;
+            int color_enemigo = this.MueveBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA;
 
             pos_aux = this.Abajo(pos);
             if (this.PiedraEn(pos_aux) == color_enemigo
@@ -1145,18 +1145,18 @@ namespace GoMaster
         public void MatarGrupoEn(Point x, List<Point> lpM, bool esperar)
         {
             List<Point> lp = new List<Point>();
-            List<Point> p = this.PiedrasGrupo(x, lp);
+            List<Point> piedras = this.PiedrasGrupo(x, lp);
             int cuenta = 0;
             double sumaX = 0;
             double sumaY = 0;
-            p.ForEach(p1 => { sumaX += p1.X; sumaY += p1.Y; cuenta++; });
+            piedras.ForEach(p1 => { sumaX += p1.X; sumaY += p1.Y; cuenta++; });
 
-            p.ForEach(pun =>
+            piedras.ForEach(pun =>
             {
                 lpM.Add(pun);
-                this.Board[pun.X, pun.Y] = 0;
+                this.Board[pun.X, pun.Y] = Constants.Piedra.LIBRE;
                 PaginaBoxView.DIBUJARHuecoMatando(
-                new Point(pun.X, pun.Y),
+                pun,
                  sumaX / cuenta - pun.X, sumaY / cuenta - pun.Y
                  , esperar, true) ;
             });
@@ -1190,7 +1190,7 @@ namespace GoMaster
             lnodos.Add(pos);
 
 
-            if (this.PiedraEn(pos) == 0)
+            if (this.PiedraEn(pos) == Constants.Piedra.LIBRE)
             {
                 return new List<Point>();
             }
@@ -1314,14 +1314,14 @@ namespace GoMaster
         {
             int col = this.PiedraEn(pos);
             List<Point> lpM = new List<Point>();
-            if (col == 0)
+            if (col == Constants.Piedra.LIBRE)
             {
                 Console.WriteLine(pos.ToString());
                 // MatarGruposAdyacentesA reads the side from MueveBlanca, so it is set to the
                 // stone's colour first and flipped afterwards.
                 this.MueveBlanca = blanca;
                 this.MatarGruposAdyacentesA(pos, lpM, false);
-                this.Board[pos.X, pos.Y] = blanca ? 2 : 1;
+                this.Board[pos.X, pos.Y] = blanca ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA;
                 this.MueveBlanca = !this.MueveBlanca;
 
             }
@@ -1373,20 +1373,20 @@ namespace GoMaster
             int col = this.PiedraEn(pos);
 
             List<Point> lpM = new List<Point>();
-            if (col == 0)
+            if (col == Constants.Piedra.LIBRE)
             {
                 this.MueveBlanca = blanca;
                 // Captures run before the stone is written, while pos still counts as a liberty of
                 // the enemy groups.
                 this.MatarGruposAdyacentesA(pos, lpM, efectoVisual);
-                this.Board[pos.X, pos.Y] = blanca ? 2 : 1;
+                this.Board[pos.X, pos.Y] = blanca ? Constants.Piedra.BLANCA : Constants.Piedra.NEGRA;
                 this.Comidas = lpM;
                 // Recorded before the side flips, so Movimiento.EsBlanca is the colour of the
                 // mover.
                 this.RegistrarMovimiento();
                 this.MueveBlanca = !this.MueveBlanca;
                 if (this.PaginaBoxView != null)
-                    this.DIBUJARPiedra(pos, this.Size, (Bando)(this.PiedraEn(pos) == 2 ? 2 : 1), efectoVisual);
+                    this.DIBUJARPiedra(pos, this.Size, this.PiedraEn(pos) == Constants.Piedra.BLANCA ? Bando.BLANCO : Bando.NEGRO, efectoVisual);
             }
         }
 
@@ -1521,14 +1521,14 @@ namespace GoMaster
             this.PaginaBoxView.MostrarEstado(this.EstadoProblema);
 
 
-            Point p2 = this.sgfPunto2Point(this.PosicionActual.CoordenadasString);
-            this.Ultima = p2;
+            Point posicion = this.sgfPunto2Point(this.PosicionActual.CoordenadasString);
+            this.Ultima = posicion;
             // Ko is computed before PonerPiedra, while the stone to take is still on the board, and
             // set after it, so the move is recorded with the ko that stood before it.
-            Ko koNuevo = this.PosicionKo(p2);
-            this.PonerPiedra(p2, this.MueveBlanca, true);
+            Ko koNuevo = this.PosicionKo(posicion);
+            this.PonerPiedra(posicion, this.MueveBlanca, true);
             this.Ko = koNuevo;
-            if (this.NumPiedrasGrupo(p2) > 1)
+            if (this.NumPiedrasGrupo(posicion) > 1)
             {
                 this.Ko.Activo = false;
             }
@@ -1548,12 +1548,12 @@ namespace GoMaster
             if (!this.EsLibre(pos))
             {
                 PaginaBoxView.MostrarMensajeEmergente(Textos.Mensaje_MovimientoIlegalSitioOcupado, "Go Master");
-                return 3;
+                return Constants.Movimiento.SITIO_OCUPADO;
             }
             if (!this.PuedePoner(pos))
             {
                 PaginaBoxView.MostrarMensajeEmergente(Textos.Mensaje_MovimientoIlegalSuicidio, "Go Master");
-                return 1;
+                return Constants.Movimiento.SUICIDIO;
             }
             if (this.Ko.Activo &&
                 pos.X == this.Ko.X &&
@@ -1561,7 +1561,7 @@ namespace GoMaster
             {
                 PaginaBoxView.MostrarMensajeEmergente(Textos.Mensaje_MovimientoIlegalKo, "Go Master");
 
-                return 2;
+                return Constants.Movimiento.KO;
             }
 
             this.Ultima = pos;
@@ -1575,7 +1575,7 @@ namespace GoMaster
             {
                 this.Ko.Activo = false;
             }
-            return 0;
+            return Constants.Movimiento.CORRECTO;
         }
 
 
@@ -1594,7 +1594,7 @@ namespace GoMaster
             if (x >= 1 && x <= this.Size && y >= 1 && y <= this.Size)
             {
                 Point pos = new Point(x, y);
-                if (this.PonerPiedraComprobando(pos, blanca) == 0)
+                if (this.PonerPiedraComprobando(pos, blanca) == Constants.Movimiento.CORRECTO)
                 {
                     this.RecorrerArbol(pos);
                 }
@@ -1678,13 +1678,13 @@ namespace GoMaster
             {
                 for (int j = 0; j < this.Size; j++)
                 {
-                    if (this.Board[i + 1, j + 1] != 0)
+                    if (this.Board[i + 1, j + 1] != Constants.Piedra.LIBRE)
                     {
-                        if (this.Board[i + 1, j + 1] == 2)
+                        if (this.Board[i + 1, j + 1] == Constants.Piedra.BLANCA)
                         {
                             this.DIBUJARPiedra(new Point(i + 1, j + 1), this.Size, Bando.BLANCO);
                         }
-                        if (this.Board[i + 1, j + 1] == 1)
+                        if (this.Board[i + 1, j + 1] == Constants.Piedra.NEGRA)
                         {
                             this.DIBUJARPiedra(new Point(i + 1, j + 1), this.Size, Bando.NEGRO);
                         }
@@ -1730,7 +1730,7 @@ namespace GoMaster
                 return new Point();
             }
 
-            return new Point() { X = punto[1] - 97 + 1, Y = punto[2] - 97 + 1 };
+            return new Point() { X = punto[1] - 'a' + 1, Y = punto[2] - 'a' + 1 };
         }
 
 
@@ -1948,8 +1948,6 @@ namespace GoMaster
 
         public List<Posicion> GetSiguientesMovimientos(Posicion posicion)
         {
-            List<Posicion> listaPosiciones = new List<Posicion>();
-
             return posicion.GetSiguientesMovimientos();
 
         }
@@ -2030,7 +2028,7 @@ namespace GoMaster
         /// </summary>
         public Rectangle AreaContenedora(List<GameTree> listGameTree)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
             foreach (GameTree lt in listGameTree)
             {
                 area = this.UnionAreas(area, AreaContenedora(lt));
@@ -2041,7 +2039,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedora(GameTree gameTree)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
 
             area = this.UnionAreas(area, AreaContenedora(gameTree.Secuencia.LNodos));
 
@@ -2053,7 +2051,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedora(List<Node> listNodes)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
             foreach (Node n in listNodes)
             {
                area= this.UnionAreas(area, AreaContenedora(n));
@@ -2072,7 +2070,7 @@ namespace GoMaster
         /// </summary>
         public Rectangle AreaContenedora(List<Property> listProperties)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
 
             foreach (Property p in listProperties)
             {
@@ -2093,7 +2091,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedora(List<string> lValores)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
             foreach (string s in lValores)
             {
                 Point p = this.sgfPunto2Point(s);
@@ -2116,7 +2114,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedoraBotones(List<GameTree> listGameTree)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
 
             foreach (GameTree lt in listGameTree)
             {
@@ -2128,7 +2126,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedoraBotones(GameTree gameTree)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
 
             area = this.UnionAreas(area, AreaContenedoraBotones(gameTree.Secuencia.LNodos));
 
@@ -2140,7 +2138,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedoraBotones(List<Node> listNodes)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
             foreach (Node n in listNodes)
             {
                 area = this.UnionAreas(area, AreaContenedoraBotones(n));
@@ -2159,7 +2157,7 @@ namespace GoMaster
         /// </summary>
         public Rectangle AreaContenedoraBotones(List<Property> listProperties)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
 
             foreach (Property p in listProperties)
             {
@@ -2179,7 +2177,7 @@ namespace GoMaster
 
         public Rectangle AreaContenedoraBotones(List<string> lValores)
         {
-            Rectangle area = new System.Drawing.Rectangle(-1, -1, 1, 1);
+            Rectangle area = new Rectangle(-1, -1, 1, 1);
 
             foreach (string s in lValores)
             {
@@ -2305,17 +2303,17 @@ namespace GoMaster
             foreach (Point punto in mv.ListComidas)
             {
                 // Taken stones belong to the side opposite the mover.
-                this.Board[punto.X, punto.Y] = (mv.EsBlanca ? 1 : 2);
+                this.Board[punto.X, punto.Y] = (mv.EsBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA);
                 if (this.PaginaBoxView != null)
-                    this.DIBUJARPiedra(punto, this.Size, (Bando)(mv.EsBlanca ? 1 : 2));
+                    this.DIBUJARPiedra(punto, this.Size, mv.EsBlanca ? Bando.NEGRO : Bando.BLANCO);
             }
 
             Point po = mv.Lugar;
             if (!this.EsPasar(po))
             {
-                this.Board[po.X, po.Y] = 0;
+                this.Board[po.X, po.Y] = Constants.Piedra.LIBRE;
                 if (this.PaginaBoxView != null)
-                    this.PaginaBoxView.DIBUJARHueco(new Point(po.X, po.Y), this.Size);
+                    this.PaginaBoxView.DIBUJARHueco(po, this.Size);
             }
             this.ListaMovimientos.RemoveAt(this.ListaMovimientos.Count - 1);
             // After a player move, or with nothing left, the undo stops here. Otherwise the popped
@@ -2431,17 +2429,17 @@ namespace GoMaster
                 {
                     foreach (Point punto in mv.ListComidas)
                     {
-                        this.Board[punto.X, punto.Y] = (mv.EsBlanca ? 1 : 2);
+                        this.Board[punto.X, punto.Y] = (mv.EsBlanca ? Constants.Piedra.NEGRA : Constants.Piedra.BLANCA);
                         if (this.PaginaBoxView != null)
-                            this.DIBUJARPiedra(punto, this.Size, (Bando)(mv.EsBlanca ? 1 : 2));
+                            this.DIBUJARPiedra(punto, this.Size, mv.EsBlanca ? Bando.NEGRO : Bando.BLANCO);
                     }
 
                     po = mv.Lugar;
                     if (!this.EsPasar(po))
                     {
-                        this.Board[po.X, po.Y] = 0;
+                        this.Board[po.X, po.Y] = Constants.Piedra.LIBRE;
                         if (this.PaginaBoxView != null)
-                            this.PaginaBoxView.DIBUJARHueco(new Point(po.X, po.Y), this.Size);
+                            this.PaginaBoxView.DIBUJARHueco(po, this.Size);
                     }
                     this.ListaMovimientos.RemoveAt(this.ListaMovimientos.Count - 1);
                     this.MueveBlanca = mv.EsBlanca;
