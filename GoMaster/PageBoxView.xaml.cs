@@ -97,9 +97,9 @@ namespace GoMaster
             ancho = datosGlobales.width;
             // The first cell size assumes a full 10 by 10 board; DIBUJARFondo works it out again
             // for the window actually shown.
-            int num = Math.Max(this.numFilas, this.numColumnas);
+            int maxCasillas = Math.Max(this.numFilas, this.numColumnas);
             double lado = Math.Min(alto, ancho);
-            this.tamCelda = lado / num;
+            this.tamCelda = lado / maxCasillas;
             Resources = new EstilosPage().Resources;
             Title = "Juego";
             if (datosGlobales.EsColecEspecial)
@@ -197,10 +197,10 @@ namespace GoMaster
             Utils.IniciarCalculoTiempoProceso1();
             assembly = typeof(PageBoxView).GetTypeInfo().Assembly;
             stream = assembly.GetManifestResourceStream("GoMaster." + ruta);
-            string text = "";
-            using (var reader = new System.IO.StreamReader(stream)) text = reader.ReadToEnd();
-            Utils.MostraTiempoProceso1("Tiempo Leer SGF: ");
-            return text;
+            string sgf;
+            using (var reader = new System.IO.StreamReader(stream)) sgf = reader.ReadToEnd();
+            Utils.MostrarTiempoProceso1("Tiempo Leer SGF: ");
+            return sgf;
         }
 
         private void AgregarBotones()
@@ -278,9 +278,9 @@ namespace GoMaster
         {
             // ClassId holds i * numColumnas + j, so dividing and taking the remainder by
             // numColumnas gives back the window cell; e.g. 23 with 10 columns is (2, 3).
-            int num = int.Parse(((Button)sender).ClassId);
-            int x = num / numColumnas;
-            int y = num % numColumnas;
+            int indiceCelda = int.Parse(((Button)sender).ClassId);
+            int x = indiceCelda / numColumnas;
+            int y = indiceCelda % numColumnas;
             if (datosGlobales.settings.EfectosDeSonido)
                 playerPonerPiedra.Play();
 
@@ -441,7 +441,7 @@ namespace GoMaster
             BorrarElementosDeMarca();
             Utils.IniciarCalculoTiempoProceso("RedibujarPiedrasTablero: ");
             Tablero.RedibujarPiedrasTablero();
-            Utils.MostraTiempoProceso("RedibujarPiedrasTablero: ");
+            Utils.MostrarTiempoProceso("RedibujarPiedrasTablero: ");
             Tablero.EstadoProblemaPrevio = estado;
 
             this.Resolucion.ResolucionEnum = (int)Constants.Resolucion.noIntentado;
@@ -484,24 +484,24 @@ namespace GoMaster
                 }
 
             }
-            Utils.MostraTiempoProceso("Tiempo Inicializar Tablero [1]: ");
+            Utils.MostrarTiempoProceso("Tiempo Inicializar Tablero [1]: ");
 
             Utils.IniciarCalculoTiempoProceso("Tiempo Inicializar Tablero [2]: ");
             imgBugOMarcado.Source = this.Resolucion.ImagenMarcado;
-            Utils.MostraTiempoProceso("Tiempo Inicializar Tablero [2]: ");
+            Utils.MostrarTiempoProceso("Tiempo Inicializar Tablero [2]: ");
 
             Utils.IniciarCalculoTiempoProceso("Tiempo Inicializar Tablero [3]: ");
             string rutaSgf = datosGlobales.GetRutaCompletaFichero(this.numProblema);
             string sgf = GetSgfFromFile(rutaSgf);
-            Utils.MostraTiempoProceso("Tiempo Inicializar Tablero [3]: ");
+            Utils.MostrarTiempoProceso("Tiempo Inicializar Tablero [3]: ");
 
             Utils.IniciarCalculoTiempoProceso("Tiempo Inicializar Tablero [4]: ");
             this.Tablero = new TableroGo(this, sgf);
-            Utils.MostraTiempoProceso("Tiempo Inicializar Tablero [4]: ");
+            Utils.MostrarTiempoProceso("Tiempo Inicializar Tablero [4]: ");
 
             Utils.IniciarCalculoTiempoProceso("Tiempo Inicializar Tablero [5]: ");
             this.Tablero.DibujarTableroCompleto();
-            Utils.MostraTiempoProceso("Tiempo Inicializar Tablero [5]: ");
+            Utils.MostrarTiempoProceso("Tiempo Inicializar Tablero [5]: ");
 
             MostrarNumeroProblema();
             imgAddBookmark.Source = "addBookmark.png";
@@ -511,7 +511,7 @@ namespace GoMaster
                 CambiarBanner(numProbLlamada);
                 return false;
             });
-            Utils.MostraTiempoProceso2("Tiempo Inicializar Tablero: ");
+            Utils.MostrarTiempoProceso2("Tiempo Inicializar Tablero: ");
             QuitarBotonSiguiente();
         }
 
@@ -530,8 +530,7 @@ namespace GoMaster
             // upset the loop; the new one goes in row 6, where the XAML banner sits.
             foreach (var child in GridMarcoPrincipal.Children.Reverse())
             {
-                string idClase = child.GetType().Name;
-                if (idClase == "AdBanner")
+                if (child.GetType().Name == "AdBanner")
                 {
                     GridMarcoPrincipal.Children.Remove(child);
                 }
@@ -564,7 +563,7 @@ namespace GoMaster
             lblEnunciado2.Text = txt;
         }
 
-        internal void MostrarMensaje(string v)
+        internal void MostrarMensaje(string mensaje)
         {
         }
 
@@ -607,9 +606,9 @@ namespace GoMaster
                 bando = Invertir(bando);
 
             if (bando == Bando.BLANCO)
-                return datosGlobales.settings.ImagenPiegraBlanca();
+                return datosGlobales.settings.ImagenPiedraBlanca();
             else
-                return datosGlobales.settings.ImagenPiegraNegra();
+                return datosGlobales.settings.ImagenPiedraNegra();
         }
 
         internal Bando Invertir(Bando bando)
@@ -765,19 +764,19 @@ namespace GoMaster
 
 
             tamCelda = ladoMin / maxSizeCasillas;
-            double dosTC = tamCelda / 2.0;
+            double mitadCelda = tamCelda / 2.0;
             if (supIzq.X == 1) margenIzq = 0;
             // When the window reaches the far edge, the board is pushed by the leftover space
             // toward that edge and half a cell is kept as margin past the last line.
             if (infDer.X == size)
             {
-                margenDer = dosTC;
+                margenDer = mitadCelda;
                 margenIzq = sobranteDerecha;
             }
             if (supIzq.Y == 1) margenSup = 0;
             if (infDer.Y == size)
             {
-                margenInf = dosTC;
+                margenInf = mitadCelda;
                 margenSup = sobranteAbajo;
             }
 
@@ -795,27 +794,27 @@ namespace GoMaster
             AbsoluteLyoutTableroJuego.BackgroundColor = datosGlobales.settings.ColorFondoTablero();
             // At the far edge the leftover margin can exceed half a cell, so the loop starts one
             // line earlier (i = -1) to cover that strip.
-            int margenFinDer = infDer.Y == size && margenSup > dosTC ? -1 : 0;  // cuando llego al final el margen sobrante puede que sea mayor que dosTC
+            int inicioLineasHorizontales = infDer.Y == size && margenSup > mitadCelda ? -1 : 0;  // cuando llego al final el margen sobrante puede que sea mayor que mitadCelda
             // Lines are drawn until they run off the drawing area, not only over the window's
             // cells, so a partial board keeps running to the screen edge.
-            for (int i = margenFinDer; margenSup + dosTC + i * tamCelda < alto; i++)
+            for (int i = inicioLineasHorizontales; margenSup + mitadCelda + i * tamCelda < alto; i++)
             {
                 BoxView linea = new BoxView { Color = datosGlobales.settings.ColorLineasTablero() };
                 AbsoluteLyoutTableroJuego.Children.Add(linea);
                 AbsoluteLayout.SetLayoutBounds(
                     linea,
-                    new Rectangle((supIzq.X == 1 ? dosTC : 0) + margenIzq + (infDer.X == size ? -margenIzq : 0), margenSup + dosTC + i * tamCelda,
-                        ancho - margenDer - margenIzq - (infDer.X == size ? -margenIzq : 0) - (supIzq.X == 1 ? dosTC : 0), 1));
+                    new Rectangle((supIzq.X == 1 ? mitadCelda : 0) + margenIzq + (infDer.X == size ? -margenIzq : 0), margenSup + mitadCelda + i * tamCelda,
+                        ancho - margenDer - margenIzq - (infDer.X == size ? -margenIzq : 0) - (supIzq.X == 1 ? mitadCelda : 0), 1));
             }
-            int margenFinBot = infDer.X == size && margenIzq > dosTC ? -1 : 0;
-            for (int i = margenFinBot; margenIzq + dosTC + i * tamCelda < ancho; i++)
+            int inicioLineasVerticales = infDer.X == size && margenIzq > mitadCelda ? -1 : 0;
+            for (int i = inicioLineasVerticales; margenIzq + mitadCelda + i * tamCelda < ancho; i++)
             {
                 BoxView linea = new BoxView { Color = datosGlobales.settings.ColorLineasTablero() };
                 AbsoluteLyoutTableroJuego.Children.Add(linea);
                 AbsoluteLayout.SetLayoutBounds(
                     linea,
-                    new Rectangle(margenIzq + dosTC + i * tamCelda, (supIzq.Y == 1 ? dosTC : 0) + margenSup + (infDer.Y == size ? -margenSup : 0),
-                        1, alto - margenInf - margenSup - (infDer.Y == size ? -margenSup : 0) - (supIzq.Y == 1 ? dosTC : 0)));
+                    new Rectangle(margenIzq + mitadCelda + i * tamCelda, (supIzq.Y == 1 ? mitadCelda : 0) + margenSup + (infDer.Y == size ? -margenSup : 0),
+                        1, alto - margenInf - margenSup - (infDer.Y == size ? -margenSup : 0) - (supIzq.Y == 1 ? mitadCelda : 0)));
             }
 
             TimeSpan transcurrido = DateTime.Now - tiempoInicialTableroClaro;
@@ -882,16 +881,16 @@ namespace GoMaster
         private void rotarFondo(Image image, int x, int y, int size)
         {
             if (x == 1 && y == 1)
-                image.Rotation = 90;
+                image.Rotation = Constants.RotacionEle.SUP_IZQ;
             else
             if (x == 1 && y == size)
-                image.Rotation = 180;
+                image.Rotation = Constants.RotacionEle.SUP_DER;
             else
             if (x == size && y == size)
-                image.Rotation = 270;
+                image.Rotation = Constants.RotacionEle.INF_DER;
             else
             if (x == size && y == 1)
-                image.Rotation = 0;
+                image.Rotation = Constants.RotacionEle.INF_IZQ;
         }
 
         internal void DIBUJARpuntoAyuda(Point pos, bool esSolucion)
@@ -1018,7 +1017,7 @@ namespace GoMaster
             }
             if (estado == Estado.NoIniciado)
             {
-                imgEstado.Source = datosGlobales.settings.ImagenPiegraNegra();
+                imgEstado.Source = datosGlobales.settings.ImagenPiedraNegra();
             }
             if (estado == Estado.Resuelto1)   //   Resuelto el problema que sólo tiene una secuencia válida                        
             {
@@ -1100,49 +1099,49 @@ namespace GoMaster
             if (x == 1 && y == 1)
             {
                 image.Source = "ele.png";
-                image.Rotation = 90;
+                image.Rotation = Constants.RotacionEle.SUP_IZQ;
             }
             else
             if (x == 1 && y == size)
             {
                 image.Source = "ele.png";
-                image.Rotation = 180;
+                image.Rotation = Constants.RotacionEle.SUP_DER;
             }
             else
             if (x == size && y == size)
             {
                 image.Source = "ele.png";
-                image.Rotation = 270;
+                image.Rotation = Constants.RotacionEle.INF_DER;
             }
             else
             if (x == size && y == 1)
             {
                 image.Source = "ele.png";
-                image.Rotation = 0;
+                image.Rotation = Constants.RotacionEle.INF_IZQ;
             }
             else
             if (x == 1)
             {
                 image.Source = "te.png";
-                image.Rotation = 0;
+                image.Rotation = Constants.RotacionTe.ARRIBA;
             }
             else
             if (x == size)
             {
                 image.Source = "te.png";
-                image.Rotation = 180;
+                image.Rotation = Constants.RotacionTe.ABAJO;
             }
             else
             if (y == 1)
             {
                 image.Source = "te.png";
-                image.Rotation = 270;
+                image.Rotation = Constants.RotacionTe.IZQUIERDA;
             }
             else
             if (y == size)
             {
                 image.Source = "te.png";
-                image.Rotation = 90;
+                image.Rotation = Constants.RotacionTe.DERECHA;
             }
             else
                 image.Source = "cruz.png";

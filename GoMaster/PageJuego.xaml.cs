@@ -127,12 +127,10 @@ namespace GoMaster
             // which must be in dotted resource form.
             stream = assembly.GetManifestResourceStream("GoMaster." + ruta);
 
-            var text = "";
             using (var reader = new StreamReader(stream))
             {
-                text = reader.ReadToEnd();
+                return reader.ReadToEnd();
             }
-            return text;
         }
 
         /// <summary>
@@ -204,13 +202,13 @@ namespace GoMaster
         {
             //"sender" = button pulado
             //"e" son argumentos
-            int posicion = System.Int32.Parse(((Button)sender).ClassId);
+            int posicion = int.Parse(((Button)sender).ClassId);
             // ClassId holds row * numColumnas + column, so division gives the row and the
             // remainder the column. With 10 columns, id 37 is row 3, column 7.
-            int y = posicion / numColumnas;
-            int x = posicion % numColumnas;
+            int x = posicion / numColumnas;
+            int y = posicion % numColumnas;
 
-            Tablero.PonerSiguiente(y + Tablero.SupIzq.X, x + Tablero.SupIzq.Y);
+            Tablero.PonerSiguiente(x + Tablero.SupIzq.X, y + Tablero.SupIzq.Y);
 
         }
 
@@ -368,10 +366,10 @@ namespace GoMaster
         /// <summary>
         /// Coloca un mensaje debajo del tablero
         /// </summary>
-        /// <param name="v"></param>
-        internal void MostrarMensaje(string v)
+        /// <param name="mensaje"></param>
+        internal void MostrarMensaje(string mensaje)
         {
-            lblBanner.Text = v;
+            lblBanner.Text = mensaje;
         }
 
         /// <summary>
@@ -406,9 +404,9 @@ namespace GoMaster
             matImages[pos.X - Tablero.SupIzq.X, pos.Y - Tablero.SupIzq.Y].Source = bando == Bando.BLANCO ? "blanca.png" : "negra.png";
         }
 
-        internal void MostrarMensajeEmergente(string v)
+        internal void MostrarMensajeEmergente(string mensaje)
         {
-            lblEnunciado.Text = v;
+            lblEnunciado.Text = mensaje;
         }
 
         internal void MostrarNumeroProblema()
@@ -469,25 +467,25 @@ namespace GoMaster
         {
             if (x == 1 && y == 1)
             {
-                image.Rotation = 90;
+                image.Rotation = Constants.RotacionEle.SUP_IZQ;
                 return;
             }
 
             if (x == 1 && y == size)
             {
-                image.Rotation = 180;
+                image.Rotation = Constants.RotacionEle.SUP_DER;
                 return;
             }
 
             if (x == size && y == size)
             {
-                image.Rotation = 270;
+                image.Rotation = Constants.RotacionEle.INF_DER;
                 return;
             }
 
             if (x == size && y == 1)
             {
-                image.Rotation = 0;
+                image.Rotation = Constants.RotacionEle.INF_IZQ;
                 return;
             }
         }
@@ -660,28 +658,28 @@ namespace GoMaster
             if (x == 1 && y == 1) // la mayor coordenada del tablero
             {
                 image.Source = "ele.png";
-                image.Rotation = 90;
+                image.Rotation = Constants.RotacionEle.SUP_IZQ;
                 return;
             }
 
             if (x == 1 && y == size)
             {
                 image.Source = "ele.png";
-                image.Rotation = 180;
+                image.Rotation = Constants.RotacionEle.SUP_DER;
                 return;
             }
 
             if (x == size && y == size)
             {
                 image.Source = "ele.png";
-                image.Rotation = 270;
+                image.Rotation = Constants.RotacionEle.INF_DER;
                 return;
             }
 
             if (x == size && y == 1)
             {
                 image.Source = "ele.png";
-                image.Rotation = 0;
+                image.Rotation = Constants.RotacionEle.INF_IZQ;
                 return;
             }
 
@@ -690,28 +688,28 @@ namespace GoMaster
             if (x == 1)
             {
                 image.Source = "te.png";
-                image.Rotation = 0;
+                image.Rotation = Constants.RotacionTe.ARRIBA;
                 return;
             }
 
             if (x == size)
             {
                 image.Source = "te.png";
-                image.Rotation = 180;
+                image.Rotation = Constants.RotacionTe.ABAJO;
                 return;
             }
 
             if (y == 1)
             {
                 image.Source = "te.png";
-                image.Rotation = 270;
+                image.Rotation = Constants.RotacionTe.IZQUIERDA;
                 return;
             }
 
             if (y == size)
             {
                 image.Source = "te.png";
-                image.Rotation = 90;
+                image.Rotation = Constants.RotacionTe.DERECHA;
                 return;
             }
 

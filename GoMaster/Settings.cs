@@ -158,7 +158,7 @@ namespace GoMaster
                 return Color.Black;
         }
 
-        public string ImagenPiegraBlanca()
+        public string ImagenPiedraBlanca()
         {
             if (Tema== 1)
                 return "diamondTrans.png";
@@ -172,7 +172,7 @@ namespace GoMaster
                 return "BlancaTrans48.png";
         }
 
-        public string ImagenPiegraNegra()
+        public string ImagenPiedraNegra()
         {
             if (Tema == 1)
                 return "joyaGreen.png";

@@ -1621,7 +1621,7 @@ namespace GoMaster
         {
             Utils.IniciarCalculoTiempoProceso("BorrarPiedrasTablero");
             this.PaginaBoxView.BorrarPiedrasTablero();
-            Utils.MostraTiempoProceso("BorrarPiedrasTablero");
+            Utils.MostrarTiempoProceso("BorrarPiedrasTablero");
 
 
             Utils.IniciarCalculoTiempoProceso("DibujarPiedras");
@@ -1629,12 +1629,12 @@ namespace GoMaster
             MostrarCirculos(this.ListaCirculos);
             MostrarCuadrados(this.ListaCuadrados);
             MostrarTriangulos(this.ListaTriangulos);
-            Utils.MostraTiempoProceso("DibujarPiedras");
+            Utils.MostrarTiempoProceso("DibujarPiedras");
 
 
             Utils.IniciarCalculoTiempoProceso("MostrarEstado");
             this.PaginaBoxView.MostrarEstado(this.EstadoProblema);
-            Utils.MostraTiempoProceso("MostrarEstado");
+            Utils.MostrarTiempoProceso("MostrarEstado");
 
 
         }

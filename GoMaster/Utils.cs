@@ -62,7 +62,7 @@ namespace GoMaster
             CalculoTiempoProcesoIni2 = DateTime.Now;
         }
 
-        public static void MostraTiempoProceso1(string mensaje = "Tiempo Proceso 1: ")
+        public static void MostrarTiempoProceso1(string mensaje = "Tiempo Proceso 1: ")
         {
             TimeSpan tiempoProceso;
 
@@ -73,7 +73,7 @@ namespace GoMaster
             #endif
         }
 
-        public static void MostraTiempoProceso2(string mensaje = "Tiempo Proceso 2: ")
+        public static void MostrarTiempoProceso2(string mensaje = "Tiempo Proceso 2: ")
         {
             TimeSpan tiempoProceso;
 
@@ -100,7 +100,7 @@ namespace GoMaster
 #endif
         }
 
-        public static void MostraTiempoProceso(string mensaje)
+        public static void MostrarTiempoProceso(string mensaje)
         {
 #if (DEBUG)
             TimeSpan tiempoProceso;
