@@ -84,13 +84,13 @@ namespace GoMaster
                     start_index = i;
                 }
             }
-            this.PropertyId = StrToInt(PropIdent);
+            this.PropertyId = StrToPropertyId(PropIdent);
         }
 
         /// <summary>
         /// Maps the identifier text to its enum value; the match is exact and case-sensitive.
         /// </summary>
-        private PropertyId StrToInt(string propIdent)
+        private PropertyId StrToPropertyId(string propIdent)
         {
             //Move properties
 

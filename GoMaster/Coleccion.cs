@@ -230,13 +230,13 @@ namespace GoMaster
                 // = 90, which is not above 90, so the result is 2 stars. Because &&
                 // short-circuits, the ratio is only computed once Porcentaje reaches 100. Below
                 // that the result is always 0.
-                if (_Porcentaje >= 100 && ((_Resueltos1a * 100) / (_Resueltos1a + _Resueltos2a)) > 90) // supera 90% primer intento?
+                if (_Porcentaje >= 100 && ((_Resueltos1a * 100) / (_Resueltos1a + _Resueltos2a)) > Constants.PorcentajeEstrella.TERCERA) // supera 90% primer intento?
                     return 3;
-                if (_Porcentaje >= 100 && ((_Resueltos1a * 100) / (_Resueltos1a + _Resueltos2a)) > 70) // supera 70% primer intento?
+                if (_Porcentaje >= 100 && ((_Resueltos1a * 100) / (_Resueltos1a + _Resueltos2a)) > Constants.PorcentajeEstrella.SEGUNDA) // supera 70% primer intento?
                     return 2;
                 // Exactly 50% still gives 0 stars. For example, 5 first-attempt and 5
                 // second-attempt solves give 500 / 10 = 50.
-                if (_Porcentaje >= 100 && ((_Resueltos1a * 100) / (_Resueltos1a + _Resueltos2a)) > 50) // supera 50% primer intento?
+                if (_Porcentaje >= 100 && ((_Resueltos1a * 100) / (_Resueltos1a + _Resueltos2a)) > Constants.PorcentajeEstrella.PRIMERA) // supera 50% primer intento?
                     return 1;
                 else
                     return 0;

@@ -39,9 +39,9 @@ namespace GoMaster
         /// stars 2 and 3 show but not 1; exactly 90 still counts as two stars, the same as
         /// NumEstrellas.
         /// </summary>
-        public bool Estralla1visible { get { return _Porcentaje >= 100 && _Porcentaje1a > 90 ; }}
-        public bool Estralla2visible { get { return _Porcentaje >= 100 && _Porcentaje1a > 70; } }
-        public bool Estralla3visible { get { return _Porcentaje >= 100 && _Porcentaje1a > 50; } }
+        public bool Estralla1visible { get { return _Porcentaje >= 100 && _Porcentaje1a > Constants.PorcentajeEstrella.TERCERA ; }}
+        public bool Estralla2visible { get { return _Porcentaje >= 100 && _Porcentaje1a > Constants.PorcentajeEstrella.SEGUNDA; } }
+        public bool Estralla3visible { get { return _Porcentaje >= 100 && _Porcentaje1a > Constants.PorcentajeEstrella.PRIMERA; } }
         int _NumFallados;
         public int NumFallados { get { return _NumFallados; } set { if (_NumFallados != value) { _NumFallados = value; OnPropertyChanged("NumFallados"); } } }
                 
@@ -52,8 +52,8 @@ namespace GoMaster
         /// Width is a 0..1 fraction of the collection; 3 of 12 gives 0.25. The guard checks only
         /// the numerator, so NumProblemas must be positive whenever any are solved.
         /// </summary>
-        public Rectangle LBporcentaje1a { get { double a = 0d; if (_Resueltos1a > 0) a = 1d * _Resueltos1a / _NumProblemas; return new Rectangle(0,0, a, 1 ); } }
-        public Rectangle LBporcentajeResueltos { get { double a = 0d; if (_Resueltos1a + _Resueltos2a > 0) a = 1d * (_Resueltos1a+_Resueltos2a) / _NumProblemas; return new Rectangle(0, 0, a, 1); } }
+        public Rectangle LBporcentaje1a { get { double fraccion = 0d; if (_Resueltos1a > 0) fraccion = 1d * _Resueltos1a / _NumProblemas; return new Rectangle(0,0, fraccion, 1 ); } }
+        public Rectangle LBporcentajeResueltos { get { double fraccion = 0d; if (_Resueltos1a + _Resueltos2a > 0) fraccion = 1d * (_Resueltos1a+_Resueltos2a) / _NumProblemas; return new Rectangle(0, 0, fraccion, 1); } }
         int _Resueltos1a;
         /// <summary>
         /// Both bar widths and the fraction text use this count, so all are re-signalled.
@@ -86,7 +86,7 @@ namespace GoMaster
         /// <summary>
         /// Devuelve el numero de estrellas que tiene una coleccion
         /// </summary>
-        public int NumEstrellas { get { if (_Porcentaje >= 100 && _Porcentaje1a > 90) return 3; else if (_Porcentaje >= 100 && _Porcentaje1a > 70) return 2; else if (_Porcentaje >= 100 && _Porcentaje1a > 50) return 1; else return 0; } }
+        public int NumEstrellas { get { if (_Porcentaje >= 100 && _Porcentaje1a > Constants.PorcentajeEstrella.TERCERA) return 3; else if (_Porcentaje >= 100 && _Porcentaje1a > Constants.PorcentajeEstrella.SEGUNDA) return 2; else if (_Porcentaje >= 100 && _Porcentaje1a > Constants.PorcentajeEstrella.PRIMERA) return 1; else return 0; } }
 
         int _TotalEstrellas;
         /// <summary>

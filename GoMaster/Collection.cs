@@ -17,9 +17,9 @@ namespace GoMaster
             this.sgf = sgf;
             String refinado = eliminarNoImprimibles(sgf);
 
-            bool dentroCorchRespuesta = false;
+            bool dentroCorchetes = false;
             int _ini = 0, fin=0;
-            int cont = 0;
+            int numNivelParent = 0;
 
             
                 Console.WriteLine("======================");
@@ -28,7 +28,7 @@ namespace GoMaster
             for (int i=0; i<refinado.Length;i++)
             {
                 Console.Write(refinado[i]);
-                if (dentroCorchRespuesta && refinado[i] == '\\')
+                if (dentroCorchetes && refinado[i] == '\\')
                 {
                     // A backslash skips the next character, so an escaped ] does not end the
                     // value.
@@ -40,38 +40,38 @@ namespace GoMaster
                 }
                 else
                 {
-                    if (refinado[i] == '[' && !dentroCorchRespuesta)
+                    if (refinado[i] == '[' && !dentroCorchetes)
                     {
-                        dentroCorchRespuesta = true;
+                        dentroCorchetes = true;
                         Console.WriteLine();
                     }
                     if (refinado[i] == ']'){ 
-                        if(dentroCorchRespuesta)
+                        if(dentroCorchetes)
                         {
-                            dentroCorchRespuesta = false;
+                            dentroCorchetes = false;
                             Console.Write(">#");
                         }
                     }
-                    if (!dentroCorchRespuesta && refinado[i] == '(') 
+                    if (!dentroCorchetes && refinado[i] == '(') 
                     {
                         // Depth 0 marks the start of a top-level tree; nested variations only
                         // change the depth.
-                        if (cont == 0)
+                        if (numNivelParent == 0)
                         {
                             _ini = i;
                             Console.Write("#");
                         }
                         else
                             Console.Write("%");
-                        cont++;
+                        numNivelParent++;
                         
                     }
-                    if (!dentroCorchRespuesta && refinado[i] == ')')
+                    if (!dentroCorchetes && refinado[i] == ')')
                     {
-                        cont--;
+                        numNivelParent--;
                         // The tree is cut when the depth returns to 0, so both the outer
                         // parentheses are included in the substring.
-                        if (cont == 0)
+                        if (numNivelParent == 0)
                         {
                             fin = i;
                             LArboles.Add(new GameTree(refinado.Substring(_ini, fin - _ini + 1)));
@@ -93,34 +93,34 @@ namespace GoMaster
         {
             String cadRes = "";
 
-            bool dentroCorchRespuesta = false;
+            bool dentroCorchetes = false;
             int _ini = 0;
             int _fin = 0;
 
             for (int i = 0; i < cad.Length; i++)
             {
-                if (dentroCorchRespuesta && cad[i] == '\\')
+                if (dentroCorchetes && cad[i] == '\\')
                 {
                     i++;
                 }
-                else if (!dentroCorchRespuesta && cad[i] == '\\')
+                else if (!dentroCorchetes && cad[i] == '\\')
                 {
                     i++;
                 }
                 else
                 {
-                    if (!dentroCorchRespuesta && cad[i] == '[')
+                    if (!dentroCorchetes && cad[i] == '[')
                     {
                         // Text between the last ] and this [ is whitespace between properties, so
                         // it is removed.
                         cadRes += cad.Substring(_fin, i - _fin).Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace(" ", "");
-                        dentroCorchRespuesta = true;
+                        dentroCorchetes = true;
                         _ini = i;
                     }
-                    if (dentroCorchRespuesta && cad[i] == ']')
+                    if (dentroCorchetes && cad[i] == ']')
                     {
                         cadRes += cad.Substring(_ini, i - _ini + 1);
-                        dentroCorchRespuesta = false;
+                        dentroCorchetes = false;
                         _fin = i+1;
                     }
                     

@@ -289,7 +289,7 @@ namespace GoMaster
         {
             public const string MARCADO_64 = "bookmark.png";
             public const string BUG_64 = "bugB64.png";
-            public const string MARGADO_Y_BUG_64 = "markBug64.png";
+            public const string MARCADO_Y_BUG_64 = "markBug64.png";
 
             public const string FALLO_64 = "close.png";
             public const string INTERROGACION_64 = "question.png";

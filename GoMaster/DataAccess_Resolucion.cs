@@ -26,7 +26,7 @@ namespace GoMaster
         }
 
 
-        public List<Resolucion> GetAllResolucions()
+        public List<Resolucion> GetAllResoluciones()
         {
             return dbConn.Query<Resolucion>("Select * From [Resolucion]");
         }

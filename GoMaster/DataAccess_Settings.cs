@@ -18,7 +18,7 @@ namespace GoMaster
             dbConn.CreateTable<Settings>();
         }
 
-        public List<Settings> GetAllSettingss()
+        public List<Settings> GetAllSettings()
         {
             return dbConn.Query<Settings>("Select * From [Settings]");
         }

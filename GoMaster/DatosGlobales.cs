@@ -68,7 +68,7 @@ namespace GoMaster
                 return ColeccionActual.NumProblemaFin;
             }
         }
-        public List<int> ListaIdsColeciones
+        public List<int> ListaIdsColecciones
         {
             get
             {
@@ -81,34 +81,34 @@ namespace GoMaster
             {
                 // Ids 950 and 951 are the marked lists and 960 and 961 the reported ones; the
                 // static helpers below must stay in step with these properties.
-                return (IdColeccionActual == 950 || IdColeccionActual == 951 || IdColeccionActual == 960 || IdColeccionActual == 961);
+                return (IdColeccionActual == Constants.IdColeccion.PROB_MARCADOS_01 || IdColeccionActual == Constants.IdColeccion.PROB_MARCADOS_02 || IdColeccionActual == Constants.IdColeccion.PROB_MARC_BUG_01 || IdColeccionActual == Constants.IdColeccion.PROB_MARC_BUG_02);
             }
         }
         public bool EsColecMarcados
         {
             get
             {
-                return (IdColeccionActual == 950 || IdColeccionActual == 951);
+                return (IdColeccionActual == Constants.IdColeccion.PROB_MARCADOS_01 || IdColeccionActual == Constants.IdColeccion.PROB_MARCADOS_02);
             }
         }
         public bool EsColecBugs
         {
             get
             {
-                return (IdColeccionActual == 960 || IdColeccionActual == 961);
+                return (IdColeccionActual == Constants.IdColeccion.PROB_MARC_BUG_01 || IdColeccionActual == Constants.IdColeccion.PROB_MARC_BUG_02);
             }
         }
         public static bool EsColeccionEspecial(int idColeccion)
         {
-            return (idColeccion == 950 || idColeccion == 951 || idColeccion == 960 || idColeccion == 961);
+            return (idColeccion == Constants.IdColeccion.PROB_MARCADOS_01 || idColeccion == Constants.IdColeccion.PROB_MARCADOS_02 || idColeccion == Constants.IdColeccion.PROB_MARC_BUG_01 || idColeccion == Constants.IdColeccion.PROB_MARC_BUG_02);
         }
         public static bool EsColeccionMarcados(int idColeccion)
         {
-            return (idColeccion == 950 || idColeccion == 951);
+            return (idColeccion == Constants.IdColeccion.PROB_MARCADOS_01 || idColeccion == Constants.IdColeccion.PROB_MARCADOS_02);
         }
         public static bool EsColeccionBugs(int idColeccion)
         {
-            return (idColeccion == 960 || idColeccion == 961);
+            return (idColeccion == Constants.IdColeccion.PROB_MARC_BUG_01 || idColeccion == Constants.IdColeccion.PROB_MARC_BUG_02);
         }
 
 
@@ -124,7 +124,7 @@ namespace GoMaster
             // Setting the id here runs ActualizarColeccionActual while Colecciones is still null;
             // the null check there allows it, and the call at the end of the constructor does the
             // lookup.
-            IdColeccionActual = 21;  // La colección 21 es la Life and Death Easy I
+            IdColeccionActual = Constants.IdColeccion.COLECCION_POR_DEFECTO;  // La colección 21 es la Life and Death Easy I
             IdProblemaActual = 1;    // Comenzamos desde el problema número 1
             Colecciones = new List<Coleccion>();
             RellenarListaColecciones();
@@ -132,7 +132,7 @@ namespace GoMaster
         }
         public void PonerProblemaPorDefecto()
         {
-            IdColeccionActual = 21;  // La colección 21 es la Life and Death Easy I
+            IdColeccionActual = Constants.IdColeccion.COLECCION_POR_DEFECTO;  // La colección 21 es la Life and Death Easy I
             IdProblemaActual = 1;    // Comenzamos desde el problema número 1
         }
         public void RellenarListaColecciones()
@@ -146,7 +146,7 @@ namespace GoMaster
 
             Coleccion coleccionT01 = new Coleccion
             {
-                Id = 901,
+                Id = Constants.IdColeccion.TUTORIAL_01,
                 Nombre = "Turorial (BETA)",
                 Descripcion = DescripcionTutorial,
                 Nivel = 11,
@@ -165,7 +165,7 @@ namespace GoMaster
 
             Coleccion colC01 = new Coleccion
             {
-                Id = 21, // [21..29]
+                Id = Constants.IdColeccion.C_C_01_EASY_01, // [21..29]
                 Nombre = "Life and Death Easy I",
                 Descripcion = "Life and Death, Easy I",
                 Nivel = 11,
@@ -181,7 +181,7 @@ namespace GoMaster
             this.Colecciones.Add(colC01);
             Coleccion colC02 = new Coleccion
             {
-                Id = 22, // [21..29]
+                Id = Constants.IdColeccion.C_C_01_EASY_02, // [21..29]
                 Nombre = "Life and Death Easy II",
                 Descripcion = "Life and Death, Easy II",
                 Nivel = 16,
@@ -197,7 +197,7 @@ namespace GoMaster
             this.Colecciones.Add(colC02);
             Coleccion colC03 = new Coleccion
             {
-                Id = 26,  // [21..29]
+                Id = Constants.IdColeccion.C_C_02_MEDIUM_01,  // [21..29]
                 Nombre = "Life and Death Medium I",
                 Descripcion = "Life and Death, Medium I",
                 Nivel = 26,
@@ -213,7 +213,7 @@ namespace GoMaster
             this.Colecciones.Add(colC03);
             Coleccion colC04 = new Coleccion
             {
-                Id = 27,  // [21..29]
+                Id = Constants.IdColeccion.C_C_02_MEDIUM_02,  // [21..29]
                 Nombre = "Life and Death Medium II",
                 Descripcion = "Life and Death, Medium II",
                 Nivel = 29,
@@ -229,7 +229,7 @@ namespace GoMaster
             this.Colecciones.Add(colC04);
             Coleccion colC05 = new Coleccion
             {
-                Id = 31,   // [31..39]
+                Id = Constants.IdColeccion.C_C_03_HARD_01,   // [31..39]
                 Nombre = "Life and Death Hard I",
                 Descripcion = "Life and Death, Hard I",
                 Nivel = 41,
@@ -245,7 +245,7 @@ namespace GoMaster
             this.Colecciones.Add(colC05);
             Coleccion colC06 = new Coleccion
             {
-                Id = 32,   // [31..39]
+                Id = Constants.IdColeccion.C_C_03_HARD_02,   // [31..39]
                 Nombre = "Life and Death Hard II",
                 Descripcion = "Life and Death, Hard II",
                 Nivel = 41,
@@ -263,7 +263,7 @@ namespace GoMaster
             //Estas dos no son colecciones propiamente dichas, es una lista de problemas marcados por el usuario
             Coleccion colC50 = new Coleccion
             {
-                Id = 950, // [950-951]
+                Id = Constants.IdColeccion.PROB_MARCADOS_01, // [950-951]
                 Nombre = "Marked I",
                 Descripcion = "Marked problems I",
                 Nivel = 11,
@@ -281,7 +281,7 @@ namespace GoMaster
 
             Coleccion colC60 = new Coleccion
             {
-                Id = 960, // [960-961]
+                Id = Constants.IdColeccion.PROB_MARC_BUG_01, // [960-961]
                 Nombre = "Bugs I",
                 Descripcion = "Problems Marked As Error I",
                 Nivel = 11,

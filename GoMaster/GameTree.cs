@@ -35,7 +35,7 @@ namespace GoMaster
             {
                 // Escapes are skipped inside and outside brackets alike, so an escaped ']' never
                 // ends a value and an escaped '(' never opens a subtree.
-                if (dentroCorchetes && ("\\".Equals (sgfDentro[i].ToString())))
+                if (dentroCorchetes && (sgfDentro[i] == '\\'))
                 {
                     i++;    //Si hay un '\' en el corchete, saltar el siguiente caracter
                 }

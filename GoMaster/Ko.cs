@@ -28,7 +28,7 @@ namespace GoMaster
 
         public Ko (Point pos)
         {
-            this.punto = new Point(pos.X, pos.Y);
+            this.punto = pos;
             this.Activo = true;
         }
 

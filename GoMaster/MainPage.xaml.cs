@@ -38,7 +38,7 @@ namespace GoMaster
 
         void RecuperarSettings()
         {
-            var l_settings = App.DAUtil_Settings.GetAllSettingss();
+            var l_settings = App.DAUtil_Settings.GetAllSettings();
 
             // First run stores a new settings row; otherwise only the first stored row is used and
             // saved back.

@@ -61,7 +61,7 @@ namespace GoMaster {
             // Tutorial row shows only for problems 1 to 10 of collection 21 or 901. Otherwise its
             // grid is removed and row 5 is shrunk to 1, so the banner row can take 100 and a large
             // banner; a later call for those problems puts both back.
-            if(datosGlobales.IdProblemaActual > 10 || (datosGlobales.IdColeccionActual != 21 && datosGlobales.IdColeccionActual != 901)) {
+            if(datosGlobales.IdProblemaActual > 10 || (datosGlobales.IdColeccionActual != Constants.IdColeccion.C_C_01_EASY_01 && datosGlobales.IdColeccionActual != Constants.IdColeccion.TUTORIAL_01)) {
                 GridMarcoPrincipal.Children.Remove(GridBotonTutorial);
                 // Row indices follow the RowDefinitions in the XAML: 5 is the tutorial row and 6
                 // the banner row. Reordering rows there breaks these indices.
@@ -123,22 +123,22 @@ namespace GoMaster {
         }
 
         string CadenaNombreColeccion() {
-            string aux = "";
+            string nombre = "";
             // Cambio del nombre de la colección
             if(datosGlobales.EsColecEspecial) {
                 Resolucion res = datosGlobales.GetResolucionEspecial();
                 if(res != null) {
                     // Shows "[special collection] source collection". FirstOrDefault throws here
                     // if either id is missing from Colecciones.
-                    aux = "[" + datosGlobales.Colecciones.Where(x => x.Id.Equals(datosGlobales.IdColeccionActual)).FirstOrDefault().Nombre + "] " + datosGlobales.Colecciones.Where(x => x.Id.Equals(res.IdColeccion)).FirstOrDefault().Nombre;
+                    nombre = "[" + datosGlobales.Colecciones.Where(x => x.Id.Equals(datosGlobales.IdColeccionActual)).FirstOrDefault().Nombre + "] " + datosGlobales.Colecciones.Where(x => x.Id.Equals(res.IdColeccion)).FirstOrDefault().Nombre;
                 } else {
-                    aux = "#error 508";
+                    nombre = "#error 508";
                 }
             } else {
-                aux = datosGlobales.Colecciones.Where(x => x.Id.Equals(datosGlobales.IdColeccionActual)).FirstOrDefault().Nombre;
+                nombre = datosGlobales.Colecciones.Where(x => x.Id.Equals(datosGlobales.IdColeccionActual)).FirstOrDefault().Nombre;
             }
 
-            return aux;
+            return nombre;
         }
 
         #endregion
@@ -170,7 +170,7 @@ namespace GoMaster {
                 } else {
                     resoluciones = datosGlobales.ResolucionesBugs;
                 }
-                int res = -1;
+                int indice = -1;
                 int idProblema, idColeccion;
                 if(datosGlobales.ResolucionProblemaActual != null) {
                     idProblema = datosGlobales.ResolucionProblemaActual.IdProblema;
@@ -182,11 +182,11 @@ namespace GoMaster {
                 // Keeps the last match, so with duplicate entries the later one wins.
                 for(int i = 0; i < resoluciones.Count; i++) {
                     if(resoluciones[i].IdProblema == idProblema && resoluciones[i].IdColeccion == idColeccion) {
-                        res = i;
+                        indice = i;
                     }
                 }
-                if(res > -1) {
-                    this.Resolucion = resoluciones[res];
+                if(indice > -1) {
+                    this.Resolucion = resoluciones[indice];
                 } else if(datosGlobales.IdProblemaActual - 1 < resoluciones.Count) {
                     this.Resolucion = resoluciones[datosGlobales.IdProblemaActual - 1];
                 } else if(resoluciones.Count > 0) {
@@ -212,13 +212,13 @@ namespace GoMaster {
             // stored resolution.
             datosGlobales.ResolucionProblemaActual = null;
 
-            if(datosGlobales.IdColeccionActual != 901) {
+            if(datosGlobales.IdColeccionActual != Constants.IdColeccion.TUTORIAL_01) {
                 datosGlobales.IdProblemaActual = 1;
-                datosGlobales.IdColeccionActual = 901;
+                datosGlobales.IdColeccionActual = Constants.IdColeccion.TUTORIAL_01;
 
-                Resolucion aux = App.DAUtil_Resolucion.GetResolucion(1, 901).FirstOrDefault();
+                Resolucion aux = App.DAUtil_Resolucion.GetResolucion(1, Constants.IdColeccion.TUTORIAL_01).FirstOrDefault();
                 // A stored resolution whose ResolucionEnum is 0 is treated as having none.
-                if(aux != null && aux.ResolucionEnum == 0) {
+                if(aux != null && aux.ResolucionEnum == (int)Constants.Resolucion.noIntentado) {
                     aux = null;
                 }
 

@@ -37,18 +37,17 @@ namespace GoMaster
 
             ListaProblemas.ItemsSource = OCproblemas;
 
-            int numProblemas = coleccion.NumProblemas;
-            List<Resolucion> rtemp = App.DAUtil_Resolucion.GetResolucionesFromColeccion(coleccion.Id);
+            List<Resolucion> listaResols = App.DAUtil_Resolucion.GetResolucionesFromColeccion(coleccion.Id);
 
             // One card is added per id from NumProblemaIni to NumProblemaFin inclusive; a problem
             // with no stored result gets a blank Resolucion so every card still binds.
             for (int i = coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
             {
-                Resolucion resoluc = rtemp.Where(x => x.IdProblema == i).FirstOrDefault();
+                Resolucion resoluc = listaResols.Where(x => x.IdProblema == i).FirstOrDefault();
 
                 Problema problema;
                 if (resoluc != null) problema = new Problema { IdProblema = i, IdColeccion = datosGlobales.IdColeccionActual, Resolucion = resoluc };
-                else problema = new Problema { IdProblema = i, IdColeccion = datosGlobales.IdColeccionActual, Resolucion = new Resolucion { Intentos = 0, IdColeccion = datosGlobales.IdColeccionActual, IdProblema = i, ResolucionEnum = 0 } };
+                else problema = new Problema { IdProblema = i, IdColeccion = datosGlobales.IdColeccionActual, Resolucion = new Resolucion { Intentos = 0, IdColeccion = datosGlobales.IdColeccionActual, IdProblema = i, ResolucionEnum = (int)Constants.Resolucion.noIntentado } };
 
                 ProblemaViewModel p = new ProblemaViewModel
                 {
@@ -65,7 +64,7 @@ namespace GoMaster
 
             // Only ResolucionEnum values 2 and 3 count as solved; 0 is treated elsewhere as having
             // no saved result, so problems merely opened do not raise the percentage.
-            int problemasResueltos = rtemp.Where(y => y.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals(2) || x.ResolucionEnum.Equals(3)).Count();
+            int problemasResueltos = listaResols.Where(y => y.IdColeccion.Equals(coleccion.Id)).Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a) || x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
             // Integer division truncates: 7 solved of 30 gives 700 / 30 = 23, not 23.3. A
             // collection with NumProblemas of zero throws DivideByZeroException here.
             int porcentaje = (100 * problemasResueltos / coleccion.NumProblemas);
@@ -92,14 +91,13 @@ namespace GoMaster
             // reflect results saved there.
             coleccion = datosGlobales.Colecciones.Where(x => x.Id.Equals(datosGlobales.IdColeccionActual)).FirstOrDefault();
 
-            int numProblemas = coleccion.NumProblemas;
-            List<Resolucion> rtemp = App.DAUtil_Resolucion.GetResolucionesFromColeccion(coleccion.Id);
+            List<Resolucion> listaResols = App.DAUtil_Resolucion.GetResolucionesFromColeccion(coleccion.Id);
 
             for (int i = coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
             {
                 // A problem with no stored result (e.g. after a reset) gets the same blank
                 // Resolucion as in InicializarDatos, so its card is cleared too.
-                Resolucion res = rtemp.Where(x => x.IdProblema == i).FirstOrDefault() ?? new Resolucion { Intentos = 0, IdColeccion = coleccion.Id, IdProblema = i, ResolucionEnum = 0 };
+                Resolucion res = listaResols.Where(x => x.IdProblema == i).FirstOrDefault() ?? new Resolucion { Intentos = 0, IdColeccion = coleccion.Id, IdProblema = i, ResolucionEnum = (int)Constants.Resolucion.noIntentado };
                 if (res != null)
                 {
                     // The card is assumed to exist for every stored result; a result whose
@@ -118,7 +116,7 @@ namespace GoMaster
                 }
             }
 
-            int problemasResueltos = rtemp.Where(y => y.IdColeccion.Equals(coleccion.Id)).Where(x => (x.ResolucionEnum.Equals(2) || x.ResolucionEnum.Equals(3))).Count();
+            int problemasResueltos = listaResols.Where(y => y.IdColeccion.Equals(coleccion.Id)).Where(x => (x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a) || x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a))).Count();
             int porcentaje = (100 * problemasResueltos / coleccion.NumProblemas);
 
             labTitColeccion.Text = coleccion.Nombre;
@@ -149,7 +147,7 @@ namespace GoMaster
             Resolucion resolucionEncontrada = App.DAUtil_Resolucion.GetResolucion(idProblemaTocado, coleccion.Id).FirstOrDefault();
 
             // Si el Problema no tiene Resolucion guardada, se descarta
-            if (resolucionEncontrada != null && resolucionEncontrada.ResolucionEnum == 0)
+            if (resolucionEncontrada != null && resolucionEncontrada.ResolucionEnum == (int)Constants.Resolucion.noIntentado)
                 resolucionEncontrada = null;
 
             datosGlobales.ResolucionProblemaActual = resolucionEncontrada;
@@ -167,8 +165,8 @@ namespace GoMaster
 
             if (action == Textos.Dialogos_Resetear_Coleccion)
             {
-                bool b = await DisplayAlert(Textos.Dialogos_Resetear_Coleccion, Textos.Dialogos_Se_perderan_todos_los_datos_RESETEO, Textos.Dialogos_Si, Textos.Dialogos_No);
-                if (b)
+                bool confirmado = await DisplayAlert(Textos.Dialogos_Resetear_Coleccion, Textos.Dialogos_Se_perderan_todos_los_datos_RESETEO, Textos.Dialogos_Si, Textos.Dialogos_No);
+                if (confirmado)
                 {
                     // The cards and the percentage are refreshed at once from the emptied table.
                     App.DAUtil_Resolucion.DeleteResolucionesColeccion(coleccion.Id);
@@ -179,14 +177,14 @@ namespace GoMaster
 
             if (action == Textos.Dialogos_Completar_Coleccion_Aleatoriamente)
             {
-                bool b = await DisplayAlert(Textos.Dialogos_Completar_Coleccion_Aleatoriamente, Textos.Dialogos_Se_perderan_todos_los_datos_ALEATORIA, Textos.Dialogos_Si, Textos.Dialogos_No);
-                if (b)
+                bool confirmado = await DisplayAlert(Textos.Dialogos_Completar_Coleccion_Aleatoriamente, Textos.Dialogos_Se_perderan_todos_los_datos_ALEATORIA, Textos.Dialogos_Si, Textos.Dialogos_No);
+                if (confirmado)
                 {
                     App.DAUtil_Resolucion.DeleteResolucionesColeccion(coleccion.Id);
                     Random randomizer = new Random();
                     for (int i = coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
                     {
-                        Resolucion re = new Resolucion
+                        Resolucion resol = new Resolucion
                         {
                             Bloqueado = false,
                             ConError = false,
@@ -195,7 +193,7 @@ namespace GoMaster
                             IdProblema = i,
                             Intentos = 0,
                             Marcado = false,
-                            ResolucionEnum = 2,
+                            ResolucionEnum = (int)Constants.Resolucion.resuelto1a,
                             TiempoResolucion = new TimeSpan(0, 1, 3)
                         };
                         // Next(101) returns 0..100, so values 76..100 (25 of 101) mark the problem
@@ -203,11 +201,11 @@ namespace GoMaster
                         // solved at the first try.
                         if (randomizer.Next(101) > 75) // El 75% de las veces meterá el problema como resuelto a la primera, y el 25% de las veces lo meterá como resuelto en varios intentos
                         {
-                            re.ResolucionEnum = 3;
-                            re.Intentos = randomizer.Next(10);
+                            resol.ResolucionEnum = (int)Constants.Resolucion.resuelto2a;
+                            resol.Intentos = randomizer.Next(10);
                         }
 
-                        App.DAUtil_Resolucion.SaveResolucion(re);
+                        App.DAUtil_Resolucion.SaveResolucion(resol);
                     }
                     await DisplayAlert(Textos.Dialogos_Exito, Textos.Dialogos_Coleccion_Generada_Aleatoriamente, Textos.Dialogos_Vale);
                 }

@@ -36,15 +36,14 @@ namespace GoMaster
       if (datosGlobales.IdProblemaActual < coleccion.NumProblemaIni ||
       datosGlobales.IdProblemaActual > coleccion.NumProblemaFin)
       {
-        datosGlobales.IdProblemaActual = (int)coleccion.NumProblemaIni;
+        datosGlobales.IdProblemaActual = coleccion.NumProblemaIni;
       }
 			ListaProblemas.ItemsSource = OCproblemas;
       int numProblemasBien=0;
-      int numProblemasTotales = coleccion.NumProblemas;
 			List<Resolucion> listaResols;
 			if (EsColeccionEspecial())
 			{
-					var _listaIdsColecciones = datosGlobales.ListaIdsColeciones;
+					var _listaIdsColecciones = datosGlobales.ListaIdsColecciones;
 					listaResols = App.DAUtil_Resolucion.GetResolucionesFromColeccionOrMarkeds(datosGlobales.IdColeccionActual).Where(x => _listaIdsColecciones.Contains(x.IdColeccion)).ToList();
 					// In a special collection IdProblema is the 1-based position in the list, not
 					// the real problem id. The real id and collection are kept in IdProblemaReal
@@ -68,13 +67,13 @@ namespace GoMaster
 				// One card per problem number in the range, including unsaved ones. A problem with
 				// no stored resolution gets a NoResuelto placeholder with zero attempts that is
 				// never saved.
-				for (int i = (int)coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
+				for (int i = coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
         {
 	        var res = listaResols.Where(x => x.IdProblema == i).FirstOrDefault();
 	        Problema p;
 	        if (res != null)
 	        {
-							p = new Problema() { IdProblema = (int)i, IdColeccion = datosGlobales.IdColeccionActual, Resolucion = res };
+							p = new Problema() { IdProblema = i, IdColeccion = datosGlobales.IdColeccionActual, Resolucion = res };
 	        }
 	        else
 	        {
@@ -127,14 +126,13 @@ namespace GoMaster
 		{
 			// Only existing cards are updated here. None are added or removed, so the card set
 			// stays as InicializarDatos built it.
-			int numProblemasTotales = coleccion.NumProblemas;
 			coleccion = datosGlobales.Colecciones.Where(x => x.Id.Equals(datosGlobales.IdColeccionActual)).FirstOrDefault();
 			int numProblemasBien = 0;
 			int porcenResueltos = 0;
 			//necesito actualizar ocProblemas:
 			if (EsColeccionEspecial())
 			{
-				var _listaIdsColecciones = datosGlobales.ListaIdsColeciones;
+				var _listaIdsColecciones = datosGlobales.ListaIdsColecciones;
 				var listaResols = App.DAUtil_Resolucion.GetResolucionesFromColeccionOrMarkeds(datosGlobales.IdColeccionActual).Where(x => _listaIdsColecciones.Contains(x.IdColeccion)).ToList();
 				foreach (var res in listaResols)
 				{
@@ -172,7 +170,7 @@ namespace GoMaster
 			else
 			{
 				var listaResols = App.DAUtil_Resolucion.GetResolucionesFromColeccion(coleccion.Id);
-				for (int i = (int)coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
+				for (int i = coleccion.NumProblemaIni; i <= coleccion.NumProblemaFin; i++)
 				{
 					// A problem with no stored resolution (e.g. after a reset) gets the same
 					// placeholder as in InicializarDatos, so its card is cleared too.
@@ -223,15 +221,14 @@ namespace GoMaster
 			DatosConfigEtc.EvitarDobleClick(sender);
 			// The parameter is the card's bound IdProblema, which for special collections is the
 			// list position.
-			string cmdPar = ((Button)sender).CommandParameter.ToString();
-			int idInt = int.Parse(cmdPar);
+			int idProblemaTocado = int.Parse(((Button)sender).CommandParameter.ToString());
 			Resolucion res = null;
 			if (EsColeccionEspecial())
 			{
-				var pVM = ocProblemas.Where(x => x.IdProblema.Equals(idInt)).FirstOrDefault();
+				var pVM = ocProblemas.Where(x => x.IdProblema.Equals(idProblemaTocado)).FirstOrDefault();
 				res = App.DAUtil_Resolucion.GetResolucion(pVM.IdProblemaReal, pVM.IdColeccionReal).FirstOrDefault();
 			}else{
-					res = App.DAUtil_Resolucion.GetResolucion(idInt, coleccion.Id).FirstOrDefault();
+					res = App.DAUtil_Resolucion.GetResolucion(idProblemaTocado, coleccion.Id).FirstOrDefault();
 			}
 			// A stored noIntentado row is passed on as null, the same as a problem with no stored
 			// resolution.
@@ -241,7 +238,7 @@ namespace GoMaster
 			}
 			datosGlobales.ResolucionProblemaActual = res;
 			// For special collections this stores the position, not the real problem id.
-			datosGlobales.IdProblemaActual = idInt;
+			datosGlobales.IdProblemaActual = idProblemaTocado;
 			Navigation.PushModalAsync(new PageBoxView(datosGlobales), false);	
 		}
 		async void Btn_Ajustes_Clicked(object sender, EventArgs e)
@@ -254,10 +251,9 @@ namespace GoMaster
 			}
 			else
 			{
-				var opt = Textos.Word_Opciones;
 				// The sheet lists only the reset option, so the result is either that text,
 				// Cancelar or null.
-				string action = await DisplayActionSheet(opt, Textos.Dialogos_Cancelar, null, Textos.Dialogos_Resetear_Coleccion);
+				string action = await DisplayActionSheet(Textos.Word_Opciones, Textos.Dialogos_Cancelar, null, Textos.Dialogos_Resetear_Coleccion);
 				if (action == Textos.Dialogos_Resetear_Coleccion)
 				{
 					if (await DisplayAlert(Textos.Dialogos_Resetear_Coleccion, Textos.Dialogos_Se_perderan_todos_los_datos_RESETEO, Textos.Dialogos_Si, Textos.Dialogos_No))
@@ -285,7 +281,7 @@ namespace GoMaster
 								ConError = false,
 								Fecha = DateTime.Now,
 								IdColeccion = coleccion.Id,
-								IdProblema = (int)x,
+								IdProblema = x,
 								Intentos = 0,
 								Marcado = false,
 								ResolucionEnum = (int)Constants.Resolucion.resuelto1a,

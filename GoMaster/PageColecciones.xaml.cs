@@ -48,8 +48,8 @@ namespace GoMaster
             {
                 foreach (var x in datosGlobales.Colecciones)
                 {
-                    List<int> _listaIdsColecciones = datosGlobales.ListaIdsColeciones;
-                    // Only resolutions whose collection id is in ListaIdsColeciones are kept.
+                    List<int> _listaIdsColecciones = datosGlobales.ListaIdsColecciones;
+                    // Only resolutions whose collection id is in ListaIdsColecciones are kept.
                     List<Resolucion> _listaResoluciones = App.DAUtil_Resolucion.GetResolucionesFromColeccionOrMarkeds(x.Id).Where(g => _listaIdsColecciones.Contains(g.IdColeccion)).ToList();
                     if (DatosGlobales.EsColeccionEspecial(x.Id))
                     {
@@ -64,8 +64,8 @@ namespace GoMaster
                     }
                     // Resolution codes 2 and 3 are counted as first-try and second-try solves
                     // respectively.
-                    int _resueltos1a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals(2)).Count();
-                    int _resueltos2a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals(3)).Count();
+                    int _resueltos1a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a)).Count();
+                    int _resueltos2a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
                     int _numFallos = 0; _listaResoluciones.ForEach(g => _numFallos += g.Intentos);
                     // The guard skips dividing when nothing is solved. Integer division truncates:
                     // 3 first-try plus 2 second-try out of 20 gives 500/20 = 25; 1 out of 3 gives
@@ -81,7 +81,7 @@ namespace GoMaster
                 {
                     if(x.Id == datosGlobales.IdColeccionActual || DatosGlobales.EsColeccionEspecial(x.Id))
                     {
-                        List<int> _listaIdsColecciones = datosGlobales.ListaIdsColeciones;
+                        List<int> _listaIdsColecciones = datosGlobales.ListaIdsColecciones;
                         List<Resolucion> _listaResoluciones = App.DAUtil_Resolucion.GetResolucionesFromColeccionOrMarkeds(x.Id).Where(g => _listaIdsColecciones.Contains(g.IdColeccion)).ToList();
                         if (DatosGlobales.EsColeccionEspecial(x.Id))
                         {
@@ -94,8 +94,8 @@ namespace GoMaster
                             x.NumProblemaIni = 1; x.NumProblemaFin = _listaResoluciones.Count; x.NumProblemas = _listaResoluciones.Count;
                             datosGlobales.Colecciones.First(c => c.Id == x.Id).NumProblemaFin = _listaResoluciones.Count;
                         }
-                        int _resueltos1a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals(2)).Count();
-                        int _resueltos2a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals(3)).Count();
+                        int _resueltos1a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a)).Count();
+                        int _resueltos2a = _listaResoluciones.Where(g => g.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
                         int _numFallos = 0; _listaResoluciones.ForEach(g => _numFallos += g.Intentos);
                         int _porcentaje = 100 * (_resueltos1a + _resueltos2a); if (_porcentaje > 0) _porcentaje /= x.NumProblemas;
                         x.Porcentaje = _porcentaje; x.Resueltos1a = _resueltos1a; x.Resueltos2a = _resueltos2a; x.NumFallosTotales = _numFallos;
@@ -117,7 +117,7 @@ namespace GoMaster
         {
             string _sCommandParameter = ((Button)sender).CommandParameter.ToString();
             // CommandParameter is bound to the collection Id, so it must parse as an int.
-            int _iCommandParameter = int.Parse(_sCommandParameter);
+            int idColeccion = int.Parse(_sCommandParameter);
             Console.WriteLine("*********************** ID: " + _sCommandParameter);
 
             DatosConfigEtc.EvitarDobleClick(sender);
@@ -126,8 +126,8 @@ namespace GoMaster
 			datosGlobales = ((MainPage)Parent).datosGlobales;
             // Switching to another collection resets the current problem to -1, so a problem id
             // from the previous collection is not reused.
-            if (datosGlobales.IdColeccionActual != _iCommandParameter) datosGlobales.IdProblemaActual = -1;
-            datosGlobales.IdColeccionActual = _iCommandParameter;
+            if (datosGlobales.IdColeccionActual != idColeccion) datosGlobales.IdProblemaActual = -1;
+            datosGlobales.IdColeccionActual = idColeccion;
 
             if ( datosGlobales.EsColecMarcados && datosGlobales.ResolucionesMarcados.Count == 0)
             {

@@ -96,16 +96,16 @@ namespace GoMaster
     {
       SituarMarco(0);
     }
-    void SituarMarco(int num)
+    void SituarMarco(int tema)
     {
       // This raises SelectedIndexChanged, which calls back into SituarMarco with the same index.
       // Xamarin.Forms raises the event only when the value actually changes, so the second pass
       // stops there.
-      pickerTema.SelectedIndex = num;
-      datosGlobales.settings.Tema = num;
+      pickerTema.SelectedIndex = tema;
+      datosGlobales.settings.Tema = tema;
       // Each theme thumbnail is 105 units apart and the frame is 110 wide, so it overlaps its
       // neighbours slightly. Theme 3 puts the frame at x = 315.
-      AbsoluteLayout.SetLayoutBounds(imgMarcoSeleccion, new Rectangle(105 * num, 0, 110, 110));
+      AbsoluteLayout.SetLayoutBounds(imgMarcoSeleccion, new Rectangle(105 * tema, 0, 110, 110));
       GuardarConfig();
     }
     public void ActualizarDatos(DatosGlobales datosGlobales)

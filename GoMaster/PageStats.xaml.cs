@@ -33,7 +33,7 @@ namespace GoMaster
             // Binding the same ObservableCollection instance on every call lets rows added or
             // changed later show up without rebinding.
             ListaColecciones.ItemsSource = ocColecciones;
-            List<int> _listaIdsColecciones = datosGlobales.ListaIdsColeciones;
+            List<int> _listaIdsColecciones = datosGlobales.ListaIdsColecciones;
 
             // The first call builds every row, with the summary first. Later calls, such as when
             // the screen is reopened, only recompute the row of the current collection.
@@ -45,7 +45,7 @@ namespace GoMaster
                 IEnumerable<int> _ids = datosGlobales.Colecciones.Select(x => x.Id);
                 // The summary counts only resolutions whose collection is among the loaded
                 // collections.
-                List<Resolucion> _resoluciones = App.DAUtil_Resolucion.GetAllResolucions().Where(x => _ids.Contains(x.IdColeccion)).ToList();
+                List<Resolucion> _resoluciones = App.DAUtil_Resolucion.GetAllResoluciones().Where(x => _ids.Contains(x.IdColeccion)).ToList();
 
                 int _numProblemasResueltos_2aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto2a)).Count();
                 int _numProblemasResueltos_1aVISTA = _resoluciones.Where(x => x.ResolucionEnum.Equals((int)Constants.Resolucion.resuelto1a)).Count();

@@ -41,8 +41,8 @@ namespace GoMaster
         {
             get
             {
-                int temMinutos = TiempoResolucion.Hours * 60 + TiempoResolucion.Minutes;
-                return temMinutos.ToString() + "\'" + (TiempoResolucion.Seconds > 9 ? "" : "0") + TiempoResolucion.Seconds.ToString() + "\'\'";
+                int minutos = TiempoResolucion.Hours * 60 + TiempoResolucion.Minutes;
+                return minutos.ToString() + "\'" + (TiempoResolucion.Seconds > 9 ? "" : "0") + TiempoResolucion.Seconds.ToString() + "\'\'";
             }
         }
 
@@ -76,7 +76,7 @@ namespace GoMaster
                 Id = previa.Id;
                 // Results 2 and 3 are final: once stored, only the flags can change and the time
                 // is never added to again.
-                if (previa.ResolucionEnum != 2 && previa.ResolucionEnum != 3)
+                if (previa.ResolucionEnum != (int)Constants.Resolucion.resuelto1a && previa.ResolucionEnum != (int)Constants.Resolucion.resuelto2a)
                 {
                     // A better result replaces the stored row, and the time spent is carried over
                     // from the earlier attempt.
@@ -85,7 +85,7 @@ namespace GoMaster
 
                         // With results 2 and 3 the caller's TiempoResolucion already holds this
                         // attempt's time; other results measure it from Fecha to now.
-                        if (ResolucionEnum == 2 || ResolucionEnum == 3)
+                        if (ResolucionEnum == (int)Constants.Resolucion.resuelto1a || ResolucionEnum == (int)Constants.Resolucion.resuelto2a)
                         {
                             TiempoResolucion += previa.TiempoResolucion;
                         }
@@ -101,7 +101,7 @@ namespace GoMaster
                     {
                         // A result that does not improve still adds elapsed time when it is above
                         // 0, and copies the attempts and flags onto the stored row.
-                        if (ResolucionEnum>0) 
+                        if (ResolucionEnum>(int)Constants.Resolucion.noIntentado) 
                           previa.TiempoResolucion += (DateTime.Now - Fecha);
                         previa.Intentos = Intentos;
                         previa.ConError = ConError;
@@ -120,9 +120,9 @@ namespace GoMaster
             {
                 // A new row is written only for results above 0, so an unattempted problem leaves
                 // nothing stored.
-                if (ResolucionEnum > 0)
+                if (ResolucionEnum > (int)Constants.Resolucion.noIntentado)
                 {
-                    if (ResolucionEnum != 2 && ResolucionEnum != 3)
+                    if (ResolucionEnum != (int)Constants.Resolucion.resuelto1a && ResolucionEnum != (int)Constants.Resolucion.resuelto2a)
                     {
                         TiempoResolucion += (DateTime.Now - Fecha);
                     }
@@ -143,11 +143,11 @@ namespace GoMaster
             {
                 // Result codes: 2 and 3 are the two success images, 1 the failure image, and
                 // anything else the unknown image.
-                if (ResolucionEnum == 2)
+                if (ResolucionEnum == (int)Constants.Resolucion.resuelto1a)
                     return "whatsapp.png";
-                if (ResolucionEnum == 3)
+                if (ResolucionEnum == (int)Constants.Resolucion.resuelto2a)
                     return "check.png";
-                if (ResolucionEnum == 1)
+                if (ResolucionEnum == (int)Constants.Resolucion.Fallado)
                     return "close.png";
                 else
                     return "question.png";

@@ -62,7 +62,7 @@ namespace GoMaster
             Resueltos1a = 0;
             Resueltos2a = 0;
             // The first launch opens collection 21, problem 1.
-            IdColeccionActual = 21;
+            IdColeccionActual = Constants.IdColeccion.COLECCION_POR_DEFECTO;
             IdProblemaActual = 1;
             EfectosDeSonido = true;
             VolumenEfectosSonido = 0.75;
