@@ -559,7 +559,7 @@ namespace GoMaster
             }
 
             string txt = valor.Substring(1, valor.Length - 2);
-            txt = Constants.ComentarioSolucion.AplicarRecursosIdiomas(txt); ;
+            txt = Constants.ComentarioSolucion.AplicarRecursosIdiomas(txt);
             lblEnunciado2.Text = txt;
         }
 
@@ -726,7 +726,6 @@ namespace GoMaster
             lblMensajeEmergente.FontSize = tamLetra;
             lblTituloMensaje.Text = titulo;
             FramePopUp.IsVisible = true;
-            lblTituloMensaje.Text = lblTituloMensaje.Text;
         }
 
         internal void OcultarMensajeEmergente()
